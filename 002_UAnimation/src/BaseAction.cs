@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BaseAction : ScriptableObject
+{
+    public virtual void Play(GameObject target)
+    {
+    }
+}

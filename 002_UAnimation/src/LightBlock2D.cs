@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LightBlock2D : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

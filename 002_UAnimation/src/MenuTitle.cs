@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MenuTItle : MonoBehaviour {
+    void Awake () {
+    }
+
+    void Update () {
+
+    }
+}

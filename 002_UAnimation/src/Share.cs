@@ -1,0 +1,10 @@
+using UnityEngine;
+using SelleNix.UI;
+
+public class ShareBehaviour : MonoBehaviour
+{
+}
+
+public class ShareManager : MonoBehaviour
+{
+}

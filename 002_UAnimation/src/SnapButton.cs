@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.UI;
+using SelleNix.Effects;
+using SelleNix.UI;
+
+public class SnapButton : MonoBehaviour {
+    [SerializeField]
+    Button _restore;
+    [SerializeField]
+    Text _text;
+
+    [SerializeField]
+    Text _cost;
+    void Start () {
+        GetComponent<Button>().onClick.AddListener(()=>{
+            AudioController.Play("button_pressed");
+            if (EconomicData.CostIfEnough(20)) {
+                SnapUtil.TakeSnap();
+                SetCanRestore(true);
+            }
+        });
+        _restore.onClick.AddListener(() => {
+            AudioController.Play("button_pressed");
+            SnapUtil.Restore();
+        });
+        _cost.text = 20.ToString();
+    }
+    void OnEnable()
+    {
+        UIStack stack = this.GetStack();
+        if (stack.currentView == null) return;
+        if (stack.currentView.name == "GamePanel") {
+            SetCanRestore(SnapUtil.HasSnap());
+        }
+        GameController.onStart += OnGameStart;
+    }
+    void OnGameStart() {
+        SetCanRestore(SnapUtil.HasSnap());
+    }
+    void SetCanRestore(bool value) {
+        _restore.gameObject.SetActive(value);
+    }
+    void OnDisable()
+    {
+        GameController.onStart -= OnGameStart;
+    }
+}

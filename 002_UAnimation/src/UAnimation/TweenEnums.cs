@@ -1,0 +1,16 @@
+namespace UAnimation
+{
+    public enum RelativeMode
+    {
+        Relative,
+        Absoultely,
+    }
+
+    public enum TweenMode
+    {
+        Once,
+        Loop,
+        PingPong,
+        Clamp,
+    }
+}

@@ -1,0 +1,11 @@
+public struct UIPageMeta
+{
+    public string pageUrl;
+    public bool visible;
+}
+
+public enum UIShowOpition
+{
+    KeepLayer,
+    Top,
+}

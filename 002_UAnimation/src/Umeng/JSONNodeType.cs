@@ -1,0 +1,13 @@
+namespace Umeng
+{
+    public enum JSONNodeType
+    {
+        Array = 1,
+        Object,
+        String,
+        Number,
+        NullValue,
+        Boolean,
+        None,
+    }
+}
