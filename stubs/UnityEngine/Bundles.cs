@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine's AssetBundle API (Unity's engine, not available here): a bundle is a file name and
+// the assets a host or test registered under it with Resources.Register; nothing is decoded.
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+
+    public class AssetBundleManifest : Object
+    {
+        internal string[] bundles = new string[0];
+        public string[] GetAllAssetBundles() { return bundles; }
+        public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
+    }
+
+    public class AssetBundle : Object
+    {
+        public static AssetBundle LoadFromFile(string path)
+        {
+            return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+        }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
+        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+        public Object LoadAsset(string name, System.Type type)
+        {
+            if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest { name = name };
+            return Resources.Load(name, type);
+        }
+        public AssetBundleRequest LoadAssetAsync(string name, System.Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
+        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    [System.AttributeUsage(System.AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : System.Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public string oldName { get; private set; }
+    }
+}
