@@ -2,7 +2,7 @@ namespace UAnimation
 {
     public enum RelativeMode
     {
-        Relative,
+        Relatived,
         Absoultely,
     }
 
