@@ -1,21 +1,22 @@
 using System;
 using System.Collections.Generic;
 using UDesign;
+using SelleNix.UI;
 using UnityEngine;
 using UnityEngine.Events;
 
 public class CommonPoolList : MonoBehaviour
 {
     Pool<GameObject> _pool = new Pool<GameObject>();
-    UIHorizontalOrVerticalDynamicList _dynamicList;
+    FastListView _dynamicList;
 
-    public UIHorizontalOrVerticalDynamicList dynamicList
+    public FastListView dynamicList
     {
         get
         {
             if (_dynamicList == null)
             {
-                _dynamicList = this.GetComponent<UIHorizontalOrVerticalDynamicList>();
+                _dynamicList = this.GetComponent<FastListView>();
             }
             return _dynamicList;
         }

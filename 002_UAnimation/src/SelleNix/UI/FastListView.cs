@@ -228,7 +228,7 @@ namespace SelleNix.UI
 
         public float minItemSize => _minItemSize;
 
-        public virtual void Setup(object[] datas, float minItemSize, Func<object, object, bool> comparsion)
+        public virtual void Setup(object[] datas, float minItemSize, Func<object, object, bool> comparsion, float progress = 0)
         {
             Reset();
             _minItemSize = minItemSize;
@@ -242,7 +242,7 @@ namespace SelleNix.UI
             _comparsion = comparsion;
             RecycleAll();
             _overrideItemSize.Clear();
-            this.progress = 0;
+            this.progress = progress;
         }
 
         private void RecycleAll()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UDesign;
 namespace SelleNix.UI
 {
     [RequireComponent(typeof(FastListView))]
@@ -34,16 +35,16 @@ namespace SelleNix.UI
 
         public void Setup(Config cfg)
         {
-            _pool.onElementCreated = cfg.onNew;
-            _pool.onElementRequest = (obj) => { obj.gameObject.SetActive(true); };
-            _pool.onElementReleased = (obj) => { obj.gameObject.SetActive(false); };
+            _pool.onRequestNewElement = cfg.onNew;
+            _pool.onElementAllocate = (obj) => { obj.gameObject.SetActive(true); };
+            _pool.onElementRecycled = (obj) => { obj.gameObject.SetActive(false); };
             listview.onRequestItem = (data, index) =>
             {
-                var go = _pool.Request();
+                var go = _pool.allocate();
                 cfg.onRefresh(go, data, index);
                 return go.transform as RectTransform;
             };
-            listview.onReleaseItem = obj => { _pool.Release(obj.gameObject); };
+            listview.onReleaseItem = obj => { _pool.Recycle(obj.gameObject); };
             listview.Setup(cfg.data.ToArray(), cfg.minItemSize, (arg1, arg2) => arg1 == arg2);
         }
 

@@ -10,6 +10,7 @@ namespace SelleNix.UI
         HideCurrent,
         Additive,
         Replace,
+        Pop,
     }
 
     public enum UIEventType
@@ -20,6 +21,9 @@ namespace SelleNix.UI
         OnHideEnd,
         OnFocused,
         OnLostFocus,
+        OnShow,
+        OnView,
+        Initialize,
     }
 
     public delegate void UIStackUpdate(UIStackUpdateArgs args);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Reflection;
+using LitJson;
 namespace ULocalization.LitJson
 {
     internal enum Condition
