@@ -213,7 +213,7 @@ public class GameNet
             public int selfRankNumber = -1;
         }
     }
-    [SerializeField]
+    [Serializable]
     public class DailyRankResponse
     {
         public bool success;

@@ -1,0 +1,77 @@
+// Tests of the online ground: the engine's networking pointed at the stand-in server on a free loopback port.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using SudokuServer;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public abstract class NetTest : EngineTest
+{
+    protected const string Game = "https://gameservice.example/dailysudoku";
+    protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "sudoku-server-" + Guid.NewGuid().ToString("N"));
+    /// <summary>A throwaway pair: the server holds the private half, the tests encrypt as CryptUtil does with Resources/key.</summary>
+    protected readonly RSA key = RSA.Create(1024);
+    protected WebServer server;
+
+    protected NetTest() { StartServer(); }
+
+    protected void StartServer()
+    {
+        var clock = server?.clock;
+        server?.Dispose();
+        server = new WebServer(0, dataDir, key.ExportRSAPrivateKeyPem());
+        if (clock != null) server.clock = clock;
+        NetworkSettings.Redirect("gameservice.example", server.url);
+        NetworkSettings.Redirect("adserver.example", server.url);
+    }
+
+    public override void Dispose()
+    {
+        server.Dispose();
+        base.Dispose();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    protected string Encrypt(int value)
+    {
+        return Convert.ToBase64String(key.Encrypt(Encoding.UTF8.GetBytes(value.ToString()), RSAEncryptionPadding.Pkcs1));
+    }
+
+    /// <summary>Steps frames in real time until the condition holds (network answers take real time).</summary>
+    protected static bool Wait(Func<bool> condition, double seconds = 10)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!condition() && clock.Elapsed.TotalSeconds < seconds) { Thread.Sleep(1); EngineLoop.Step(1f / 30f); }
+        return condition();
+    }
+
+    protected static Http Complete(Http request)
+    {
+        Http done = null;
+        request.OnCompleted(http => done = http);
+        Wait(() => done != null);
+        return done;
+    }
+
+    protected static JsonNode Json(Http request)
+    {
+        var http = Complete(request);
+        Xunit.Assert.False(http.hasError, http.error);
+        return JsonNode.Parse(http.responseText);
+    }
+
+    protected static JsonNode Get(string url) { return Json(Http.Create().Get(url)); }
+
+    /// <summary>A form post as GameNet sends it: name, value, name, value...</summary>
+    protected static JsonNode Post(string endpoint, params object[] form)
+    {
+        var http = Http.Create().SetContentType("application/x-www-form-urlencoded;charset=utf-8");
+        for (int i = 0; i < form.Length; i += 2) http.SetFormData((string)form[i], form[i + 1]);
+        return Json(http.Post(Game + endpoint));
+    }
+}
