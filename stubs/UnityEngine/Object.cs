@@ -390,7 +390,9 @@ namespace UnityEngine
             foreach (var f in SerializedFields(obj.GetType()))
             {
                 var t = f.FieldType;
-                if (f.GetValue(obj) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                var current = f.GetValue(obj);
+                if (current != null && !(current is IList) && t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)) FillDefaults(current, depth + 1);
+                if (current != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
                 if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 {

@@ -20,7 +20,7 @@ namespace UAnimation
 				.Mode(tweenMode)
 				.IgnoreSystemTimeScale(ignoreTimeScale)
 				.Ease(ease.func)
-				.Go();
+				.Go(onComplete);
 		}
 	}
 }
