@@ -2,6 +2,7 @@
 // the main thread and complete inside the frame loop. NetworkSettings maps the hosts named in the code to the local
 // stand-in server (also for System.Net.WebRequest, whose http(s) prefixes it registers); any other host fails as unreachable,
 // so nothing leaves this machine.
+#pragma warning disable CA2255, SYSLIB0014 // the module initializer registers WebRequest prefixes
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,7 +14,7 @@ public abstract class NetTest : EngineTest
 {
     protected const string Game = "https://gameservice.example/dailysudoku";
     protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "sudoku-server-" + Guid.NewGuid().ToString("N"));
-    /// <summary>A throwaway pair: the server holds the private half, the tests encrypt as CryptUtil does with Resources/key.</summary>
+    /// <summary>A throwaway pair in the form of Resources/key: the server holds the private half, the tests encrypt as CryptUtil does.</summary>
     protected readonly RSA key = RSA.Create(1024);
     protected WebServer server;
 
@@ -24,7 +24,7 @@ public abstract class NetTest : EngineTest
     {
         var clock = server?.clock;
         server?.Dispose();
-        server = new WebServer(0, dataDir, key.ExportRSAPrivateKeyPem());
+        server = new WebServer(0, dataDir, key.ToXmlString(true));
         if (clock != null) server.clock = clock;
         NetworkSettings.Redirect("gameservice.example", server.url);
         NetworkSettings.Redirect("adserver.example", server.url);
