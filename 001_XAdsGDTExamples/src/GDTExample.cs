@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XAds.Mediation;
-using XAds.Mediation.RewardVideoAdapter;
+using static XAds.Mediation.RewardVideoAdapter;
 
 namespace XAds.GDT.Examples
 {
