@@ -49,7 +49,7 @@ public class UTab : MonoBehaviour {
                 _buttons.Add(button);
                 if (button == selected)
                 {
-                    _selectedIndex = i;
+                    _selectedIndex = _buttons.Count - 1;
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and setting: a new, empty player.</summary>
         public static void Reset(string persistentDataPath = null, string dataPath = null)
         {
-            foreach (var g in roots.ToArray()) g.destroyed = true;
+            foreach (var g in AllGameObjects(true).ToArray()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             roots.Clear(); behaviours.Clear(); startQueue.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
             Time.ResetClock();
             Application.ResetSettings(persistentDataPath, dataPath);

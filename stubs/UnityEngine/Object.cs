@@ -405,6 +405,7 @@ namespace UnityEngine
         {
             if (src is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
             foreach (var f in SerializedFields(src.GetType())) f.SetValue(dst, Copy(f.GetValue(src), map));
+            FillDefaults(dst);
             if (dst is ISerializationCallbackReceiver after) after.OnAfterDeserialize();
         }
 
@@ -428,7 +429,9 @@ namespace UnityEngine
             }
             if (t.IsValueType) return v;
             if (!t.IsDefined(typeof(SerializableAttribute), false)) return v;
-            var n = Activator.CreateInstance(t, true);
+            // As Unity's serializer: a class without a parameterless constructor is made without running one.
+            var n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             CopyFields(v, n, map);
             return n;
         }

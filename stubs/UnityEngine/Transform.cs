@@ -30,6 +30,7 @@ namespace UnityEngine
             if (p == _parent) return;
             bool wasActive = gameObject.activeInHierarchy;
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+            var old = _parent;
             if (_parent != null) _parent.children.Remove(this);
             else EngineLoop.roots.Remove(gameObject);
             _parent = p;
@@ -42,6 +43,11 @@ namespace UnityEngine
                 localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
             }
             if (wasActive != gameObject.activeInHierarchy) EngineLoop.HierarchyActiveChanged(gameObject, !wasActive);
+            foreach (var t in new[] { old, p }) if (t != null) ChildrenChanged(t);
+        }
+        static void ChildrenChanged(Transform t)
+        {
+            foreach (var mb in t.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) EngineLoop.Send(mb, "OnTransformChildrenChanged");
         }
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 

@@ -94,7 +94,7 @@ namespace UDesign
 
         public void Invoke()
         {
-            _persistentCalls.Invoke();
+            persistentCalls.Invoke();
             if (onCall != null)
             {
                 onCall.Invoke();
