@@ -390,7 +390,9 @@ namespace UnityEngine
             foreach (var f in SerializedFields(obj.GetType()))
             {
                 var t = f.FieldType;
-                if (f.GetValue(obj) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                var current = f.GetValue(obj);
+                if (current != null && !(current is IList) && t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)) FillDefaults(current, depth + 1);
+                if (current != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
                 if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 {
@@ -405,6 +407,7 @@ namespace UnityEngine
         {
             if (src is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
             foreach (var f in SerializedFields(src.GetType())) f.SetValue(dst, Copy(f.GetValue(src), map));
+            FillDefaults(dst);
             if (dst is ISerializationCallbackReceiver after) after.OnAfterDeserialize();
         }
 
@@ -428,7 +431,9 @@ namespace UnityEngine
             }
             if (t.IsValueType) return v;
             if (!t.IsDefined(typeof(SerializableAttribute), false)) return v;
-            var n = Activator.CreateInstance(t, true);
+            // As Unity's serializer: a class without a parameterless constructor is made without running one.
+            var n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             CopyFields(v, n, map);
             return n;
         }
