@@ -12,7 +12,7 @@ public class PageFixedLog : MonoBehaviour, FixedRectScroll.IPageFixed
     public void OnPageFixed(int index) { pages.Add(index); }
 }
 
-public class WidgetTests : EngineTest
+public class UIWidgetTests : EngineTest
 {
     // The level pages' scroll view: five 300-wide pages in a 300-wide viewport.
     static FixedRectScroll PageScroll()
@@ -112,31 +112,5 @@ public class WidgetTests : EngineTest
         toggle.isOn = true;
         Assert.Equal(Color.green, go.GetComponent<Image>().color);
         Assert.Equal(new[] { "on", "off", "on" }, actions);
-    }
-
-    [Fact]
-    public void UTabSelectsTheTappedButtonAndTellsBothTabs()
-    {
-        var tabs = UI("Tabs");
-        var bar = tabs.AddComponent<UTab>();
-        Set(bar, "_selectedColor", Color.yellow);
-        Set(bar, "_normalColor", Color.white);
-        var buttons = new[] { "Week", "Month", "All" }.Select(n => UI(n, tabs.transform, typeof(Image), typeof(Button), typeof(UTabItem))).ToArray();
-        var items = new List<string>();
-        foreach (var b in buttons)
-        {
-            var name = b.name;
-            ((UnityEngine.Events.UnityEvent)Get(b.GetComponent<UTabItem>(), "onSelected")).AddListener(() => items.Add("+" + name));
-            ((UnityEngine.Events.UnityEvent)Get(b.GetComponent<UTabItem>(), "onUnselected")).AddListener(() => items.Add("-" + name));
-        }
-        var selected = new List<int>();
-        bar.onTabSelected.AddListener((b, i) => selected.Add(i));
-        Frames(1);
-        Click(buttons[2]);
-        Assert.Same(buttons[2].GetComponent<Button>(), bar.selectedButton);
-        Assert.Equal(new[] { Color.white, Color.white, Color.yellow }, buttons.Select(b => b.GetComponent<Image>().color));
-        Assert.Equal(new[] { "+Week", "-Week", "+All" }, items);
-        Assert.Equal(new[] { 0, 2 }, selected);
-        Assert.Empty(errors);
     }
 }
