@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Umeng;
-using Umeng.IosLevelPlay;
 using ULocalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;

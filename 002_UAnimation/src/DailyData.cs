@@ -1,6 +1,5 @@
 using static GameNet;
 using UnityEngine;
-using TinyJSON;
 using System;
 using SelleNix;
 using SelleNix.IO;

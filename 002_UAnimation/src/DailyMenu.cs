@@ -40,7 +40,7 @@ public class DailyMenu : MonoBehaviour, IUIEventListener
 					{
 						OnGetDailyDataSuccess(data.payload.rankList);
 						goldFlyEff.Play(reward.transform.position, goldBox.transform.position);
-						AudioManager.Play("Audios/coin_get");
+						AudioController.Play("coin_get");
 					}
 					else
 					{

@@ -52,7 +52,7 @@ public class DialogMessage : MonoBehaviour, IUIEventListener
     }
 
 
-    public static void Show(string message,System.Action onOK,bool hasNo = false)
+    public static void Show(string message,System.Action onOK = null,bool hasNo = false)
     {
         _message = message;
         _onOK = onOK;

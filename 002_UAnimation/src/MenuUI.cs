@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using SelleNix.UI;
 using UAnimation;
 using SelleNix.Effects;
-using SelleNix.SDK.Social;
 
 public class MenuUI : MonoBehaviour, IUIEventListener {
 	public Button newButton;

@@ -23,7 +23,7 @@ public class OnlineRewardBox : MonoBehaviour {
 			UserData.gold += EconomicData.goldRewardOnline;
 			goldFlyEff.Play((Vector2)_box.transform.position, (Vector2)_goldTarget.position, false);
 			//播放金币收取音效
-			AudioManager.Play("Audios/coin_get");
+			AudioController.Play("coin_get");
 			MineGoldView.animationMode = false;
 			rewardTime = System.DateTime.Now + System.TimeSpan.FromMinutes(30);
 			StartWaiting();

@@ -10,7 +10,7 @@ public class ShopDialog : IDialog
 
     void Awake()
     {
-        DialogManager.Register(this);
+        DialogManager.Register<ShopDialog>(this);
     }
 
     void Start()

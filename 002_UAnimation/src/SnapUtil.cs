@@ -1,4 +1,3 @@
-using Geo;
 public class SnapUtil
 {
     public static void TakeSnap()
