@@ -5,13 +5,7 @@ using Xunit;
 
 public class MapTests : EngineTest
 {
-    static Map Level(int hard, int sub)
-    {
-        var lines = Resources.Load<TextAsset>("Levels/" + hard + "/" + sub).text.Split('\n');
-        var map = new Map();
-        map.LoadDefault(lines[0], lines[1], hard);
-        return map;
-    }
+    static Map Level(int hard, int sub) => LevelDataLoader.LoadDefault(hard, sub);
 
     static bool Peers(Map.Cell a, Map.Cell b) => a != b && (a.row == b.row || a.col == b.col || (a.row / 3 == b.row / 3 && a.col / 3 == b.col / 3));
 
