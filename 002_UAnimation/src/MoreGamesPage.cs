@@ -34,7 +34,7 @@ public class MoreGamesPage : MonoBehaviour {
                     if(onClose != null) {
                         onClose.Invoke();
                     }
-                    if(UISceneManager.current.name == name) {
+                    if(UISceneManager.current.currentPageID == name) {
                         UISceneManager.current.Back();
                     }
                 };

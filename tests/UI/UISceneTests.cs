@@ -131,6 +131,26 @@ public class UISceneTests : EngineTest
     }
 
     [Fact]
+    public void MoreGamesPageOpensItsWebviewAndItsCloseGoesBack()
+    {
+        var scene = Scene("Main");
+        var page = UI("MoreGames", scene.transform);
+        page.SetActive(false);
+        page.AddComponent<UIPage>();
+        var closed = page.AddComponent<MoreGamesPage>().onClose;
+        int closes = 0;
+        closed.AddListener(() => closes++);
+        scene.ToPage("MoreGames", UIScene.PageMode.Additive);
+        var web = UnityEngine.Object.FindObjectOfType<SelleNix.Webview.UWebview>();
+        Assert.Contains("language=English&channel=googleplay&fromUnity=true", web.url);
+        Assert.Equal("MoreGames", web.title);
+
+        web.Close();
+        Assert.Equal((1, "Home"), (closes, scene.currentPageID));
+        Assert.False(web.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void StateSavedAtDestroyIsRestoredOnceByName()
     {
         var scene = Scene("Saved", true);

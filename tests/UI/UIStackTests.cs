@@ -146,14 +146,53 @@ public class UIStackTests : EngineTest
 
         var push = UI("Daily", stack.FindView("MenuPanel").transform, typeof(Button), typeof(UIStackActionButton));
         Set(Set(push.GetComponent<UIStackActionButton>(), "_pushViewName", "DailyMenu"), "_pushMode", PushMode.Additive);
-        var pop = UI("Back", stack.FindView("DailyMenu").transform, typeof(Button), typeof(UIStackActionButton));
+        var pop = UI("Pop", stack.FindView("DailyMenu").transform, typeof(Button), typeof(UIStackActionButton));
         Set(pop.GetComponent<UIStackActionButton>(), "_action", UIStackActionButton.Action.Pop);
+        var back = UI("Back", stack.FindView("DailyMenu").transform, typeof(Button), typeof(BackButton));
         Frames(1);
         Click(push);
         Assert.Equal("DailyMenu", stack.currentView.name);
         Assert.True(stack.FindView("MenuPanel").isVisible);
         Frames(1);
+        Click(back);
+        Assert.Equal("MenuPanel", stack.currentView.name);
+        Click(push);
         Click(pop);
         Assert.Equal("MenuPanel", stack.currentView.name);
+        Assert.False(stack.FindView("DailyMenu").isVisible);
+    }
+
+    [Fact]
+    public void DialogMessageShowsTheLatestMessageOnceAndClosesOnOK()
+    {
+        var stack = Stack();
+        var view = stack.FindView("DialogMessage").gameObject;
+        var dialog = view.AddComponent<DialogMessage>();
+        var root = UI("Root", view.transform);
+        Set(dialog, "_root", root);
+        Set(dialog, "_text", UI("Text", root.transform, typeof(Text)).GetComponent<Text>());
+        var ok = UI("OK", root.transform, typeof(Button));
+        var no = UI("No", root.transform, typeof(Button));
+        Set(dialog, "_ok", ok.GetComponent<Button>());
+        Set(dialog, "_no", no.GetComponent<Button>());
+
+        DialogMessage.Show("first", null, true);
+        DialogMessage.Show("second", null);
+        Assert.Equal("second", view.GetComponentInChildren<Text>().text);
+        Assert.False(no.activeSelf);
+        Assert.Equal(new[] { "MenuPanel", "DialogMessage" }, Shown(stack));
+        Frames(1);
+        Click(ok);
+        Assert.Equal("MenuPanel", stack.currentView.name);
+
+        int okCount = 0;
+        DialogMessage.Show("sure?", () => okCount++, true);
+        Frames(1);
+        Click(ok);
+        Assert.Equal((1, "DialogMessage"), (okCount, stack.currentView.name));
+        DialogMessage.Hide();
+        DialogMessage.Hide();
+        Assert.Equal(new[] { "MenuPanel" }, Shown(stack));
+        Assert.Empty(errors);
     }
 }
