@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using ULocalization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,13 +8,6 @@ using Xunit;
 public class LocalizationTests : EngineTest
 {
     readonly List<string> _asked = new List<string>();
-
-    // ApplicationView's loader: "Chinese.csv" is read from Resources/StringRes/Chinese.
-    TextAsset LoadLocalization(string path)
-    {
-        _asked.Add(path);
-        return Resources.Load<TextAsset>("StringRes/" + Path.GetFileNameWithoutExtension(path));
-    }
 
     static Text Label(params Type[] components)
     {
@@ -26,15 +18,14 @@ public class LocalizationTests : EngineTest
     }
 
     [Fact]
-    public void TheDefaultModuleFallsBackToEnglishAndFeedsEveryReader()
+    public void TheDefaultModuleFeedsEveryReader()
     {
-        // As ApplicationView.Awake loads it for a Japanese system.
-        string lan = SystemLanguage.Japanese.ToString();
-        Localize.Load("default", "csv", lan, new[] { lan + "_Auto", "English" }, LoadLocalization,
-            new Dictionary<string, string> { { "Japanese", "Chinese" }, { "Korean", "Chinese" } });
-        Assert.Equal(new[] { "Chinese.csv", "Japanese_Auto.csv", "English.csv" }, _asked);
-        Assert.True(Localize.ExistModule("default"));
-
+        // Loaded as ApplicationView.Awake loads it on a Japanese system: the Chinese table, then
+        // Japanese_Auto, then English; only English ships.
+        if (!Localize.ExistModule("default"))
+            Localize.Load("default", "csv", "Japanese", new[] { "Japanese_Auto", "English" },
+                p => Resources.Load<TextAsset>("StringRes/" + System.IO.Path.GetFileNameWithoutExtension(p)),
+                new Dictionary<string, string> { { "Japanese", "Chinese" } });
         Assert.Equal("Medium", StringConfig.GetString("level2"));
         Assert.Equal("Day 12", Localize.GetValue("dayIndex", 12));
         Assert.Equal("More\nGames", Localize.GetValue("moregames"));
@@ -47,7 +38,6 @@ public class LocalizationTests : EngineTest
         localized.gameObject.SetActive(true);
         Frames(1);
         Assert.Equal("Time", localized.text);
-
         Assert.Equal("noSuchKey", Localize.GetValue("noSuchKey"));
         Assert.Null(StringConfig.GetString("noSuchKey"));
         Assert.Empty(errors);
@@ -61,7 +51,9 @@ public class LocalizationTests : EngineTest
             { "French.csv", "win,Gagné\r\ntip,\"Un, \"\"deux\"\"\nou {0}\"\r\n" },
             { "English.csv", "win,Won\ndraw,Drawn\n" },
         };
-        Localize.Load("game", "csv", "French", new[] { "English" }, p => tables.ContainsKey(p) ? new TextAsset(tables[p]) : null, null);
+        Localize.Load("game", "csv", "ChineseSimplified", new[] { "French", "English" }, p => { _asked.Add(p); return tables.ContainsKey(p) ? new TextAsset(tables[p]) : null; },
+            new Dictionary<string, string> { { "ChineseSimplified", "Chinese" } });
+        Assert.Equal(new[] { "Chinese.csv", "French.csv", "English.csv" }, _asked);
         Assert.Equal("Gagné", Localize.GetValueFromModule("game", "win"));
         Assert.Equal("Drawn", Localize.GetModule("game").Get("draw"));
         Assert.Null(Localize.GetValueFromModule("nowhere", "win"));

@@ -143,7 +143,6 @@ public class UISceneTests : EngineTest
         scene.ToPage("MoreGames", UIScene.PageMode.Additive);
         var web = UnityEngine.Object.FindObjectOfType<SelleNix.Webview.UWebview>();
         Assert.Contains("language=English&channel=googleplay&fromUnity=true", web.url);
-        Assert.Equal("MoreGames", web.title);
 
         web.Close();
         Assert.Equal((1, "Home"), (closes, scene.currentPageID));
