@@ -368,9 +368,15 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true) || EngineState(f))
                         && IsSerializableType(f.FieldType))
                         yield return f;
+        }
+
+        /// <summary>The engine's own components keep their serialized state in properties (Text.text, Image.sprite...).</summary>
+        static bool EngineState(FieldInfo f)
+        {
+            return f.Name.EndsWith("k__BackingField") && f.DeclaringType.Assembly == typeof(Object).Assembly && typeof(Object).IsAssignableFrom(f.DeclaringType);
         }
 
         internal static bool IsSerializableType(Type t)
