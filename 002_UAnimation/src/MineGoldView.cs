@@ -1,3 +1,4 @@
+using UAnimation;
 using UnityEngine;
 using UnityEngine.UI;
 
