@@ -33,7 +33,9 @@ public class ShowAnswerButton : MonoBehaviour {
                             () => {
                                 this.GetStack().PopView();
                                 if (EconomicData.CostIfEnough(cost)) {
+                                    GameController.GotAnswer();
                                     GameController.ShowAnswer();
+                                    UpdateButtonState();
                                 }
                             },
                             //showCancel

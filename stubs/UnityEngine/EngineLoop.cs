@@ -83,6 +83,12 @@ namespace UnityEngine
             for (float t = 0; t < seconds - 1e-5f; t += deltaTime) Step(deltaTime);
         }
 
+        /// <summary>A player message (OnApplicationPause, OnApplicationQuit) sent to every active behaviour, as the player sends it.</summary>
+        public static void Broadcast(string message, object arg = null)
+        {
+            foreach (var b in behaviours.ToArray()) if (!b.destroyed && b.isActiveAndEnabled) { if (arg == null) Send(b, message); else SendWithArg(b, message, arg); }
+        }
+
         /// <summary>Runs continuations that other threads or awaits posted to the main thread.</summary>
         public static void RunPosted() { context?.Drain(); }
 

@@ -125,7 +125,7 @@ namespace UnityEngine
         public static bool quitRequested { get; private set; }
 
         public static void OpenURL(string url) { openedUrls.Add(url); }
-        public static void Quit() { quitRequested = true; quitting?.Invoke(); }
+        public static void Quit() { quitRequested = true; EngineLoop.Broadcast("OnApplicationQuit"); quitting?.Invoke(); }
         public static void Quit(int exitCode) { Quit(); }
         public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) { }
         public static StackTraceLogType GetStackTraceLogType(LogType logType) { return StackTraceLogType.ScriptOnly; }
