@@ -1,5 +1,5 @@
 // The Main scene's objects the rest jobs use, built as the scene holds them: the canvas with
-// ApplicationView, the main stack and its views, the menu and the level panel.
+// ApplicationView, the main stack and its views, the level panel with its prefabs.
 using System.Reflection;
 using SelleNix.UI;
 using UnityEngine;
@@ -51,4 +51,34 @@ public abstract class RestScene : AdsTest
 
     protected static GameObject View(UIStack stack, string name) { return stack.FindView(name).gameObject; }
     protected static void Run(UIStack stack) { stack.transform.parent.gameObject.SetActive(true); Frames(1); }
+
+    // The level panel view as the scene holds it: its scroll of five pages, the page and page-point prefabs.
+    protected static LevelPanel LevelPanel(GameObject view)
+    {
+        ((RectTransform)view.transform).sizeDelta = new Vector2(480, 854);
+        var panel = view.AddComponent<LevelPanel>();
+        panel.content = UI("Content", view.transform).transform;
+        view.AddComponent<ScrollRect>().content = (RectTransform)panel.content;
+        view.AddComponent<FixedRectScroll>().fixedItemCount = 5;
+        var page = Prefab("LevelPage").AddComponent<LevelPage>();
+        Set(page, "_dialog", UI("Dialog", page.transform).transform);
+        page.IconRank = Sprite("rank");
+        page.IconLock = Sprite("lock");
+        page.title = Add<HardTitle>("Title", page.transform, typeof(Image));
+        Set(page.title, "_text", Label("Text", page.title.transform));
+        Set(page.title, "_bgImages", new Sprite[0]);
+        page.icon = Add<Image>("Icon", page.transform);
+        page.entry = Add<LevelEntry>("Entry", page.transform);
+        page.entry.rankGold = Add<Image>("Gold", page.entry.transform);
+        page.entry.percent = Label("Percent", page.entry.transform);
+        page.entry.lockImage = Add<Image>("Lock", page.entry.transform);
+        Set(page, "_leaderboardButton", Add<Button>("Rank", page.transform, typeof(Image)));
+        var point = Prefab("PagePoint").AddComponent<PagePoint>();
+        point.gameObject.AddComponent<Image>();
+        point.white = Sprite("white");
+        point.grey = Sprite("grey");
+        panel.PrefabLevelPage = page.gameObject;
+        panel.PrefabPagePoint = point.gameObject;
+        return panel;
+    }
 }

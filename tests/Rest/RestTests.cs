@@ -189,31 +189,76 @@ public class RestTests : RestScene
     [Fact]
     public void SoundButtonSilencesTheGameAndTheSettingSwitchesCellBackgrounds()
     {
-        var stack = MainScene("MenuPanel");
-        var menu = View(stack, "MenuPanel").transform;
-        var sound = Add<SoundButton>("Sound", menu, typeof(Image));
-        sound.normal = Sprite("on");
-        sound.disable = Sprite("off");
-        var setting = Add<SettingView>("Setting", menu);
+        var game = GameScene.Build();
+        var panel = UI("Settings", game.menu.transform);
+        panel.SetActive(false);
+        var sound = Add<SoundButton>("Sound", panel.transform, typeof(Image));
+        (sound.normal, sound.disable) = (Sprite("on"), Sprite("off"));
+        var setting = Add<SettingView>("Setting", panel.transform);
         var toggle = Add<Toggle>("CellBG", setting.transform);
         var image = Add<Image>("Preview", setting.transform);
         Set(setting, "_cellBGToggle", toggle); Set(setting, "_cellBGImage", image); Set(setting, "_cellBGSprites", new[] { Sprite("colored"), Sprite("plain") });
-        Run(stack);
-        var image2 = sound.GetComponent<Image>();
-        Assert.Equal(("on", true, "colored"), (image2.sprite.name, toggle.isOn, image.sprite.name));
+        panel.SetActive(true);
+        Frames(1);
+        Assert.Equal(("on", true, "colored"), (sound.GetComponent<Image>().sprite.name, toggle.isOn, image.sprite.name));
 
         Click(sound.gameObject);
-        Assert.Equal("off", image2.sprite.name);
+        Assert.Equal("off", sound.GetComponent<Image>().sprite.name);
         AudioController.Play("coin_get");
         Assert.Empty(AudioController.source.played);
         Click(sound.gameObject);
         AudioController.Play("coin_get");
         AudioController.Play("no_such_clip");
         Assert.Equal(new[] { "gem-0", "coin_get" }, AudioController.source.played.Select(c => c.name));
-        Seconds(0.6f);
 
+        GameController.StartLevel(0);
+        game.stack.PushView("GamePanel");
+        var given = GameController.map.cells.First(c => c.isDefaultShow);
+        var blank = GameController.map.cells.First(c => !c.isDefaultShow);
+        Assert.Equal(new Color(1, 248 / 255f, 225 / 255f), game.Cell(given.row, given.col).GetComponent<Image>().color);
+        game.stack.PopView();
         Click(toggle.gameObject);
         Assert.Equal((false, "plain"), (GameSetting.enableCellBackground, image.sprite.name));
+        GameController.StartLevel(0);
+        game.stack.PushView("GamePanel");
+        Assert.Equal(new Color(1, 1, 1, 0), game.Cell(given.row, given.col).GetComponent<Image>().color);
+        Assert.Equal(Color.white, game.Cell(blank.row, blank.col).GetComponent<Image>().color);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ShareTakesAScreenshotIntoTheShareDialogAndCancelHidesIt()
+    {
+        var game = GameScene.Build();
+        var share = UI("ShareDialog", null, typeof(Image));
+        share.SetActive(false);
+        ((RectTransform)share.transform).sizeDelta = new Vector2(720, 1280);
+        var dialog = share.AddComponent<ShareDialog>();
+        dialog.dialog = UI("Dialog", share.transform);
+        dialog.uiImage = Add<RawImage>("Image", dialog.dialog.transform);
+        dialog.shareButton = Add<Button>("Share", dialog.dialog.transform, typeof(Image));
+        dialog.cancelButton = Add<Button>("Cancel", dialog.dialog.transform, typeof(Image));
+        share.SetActive(true);
+        Assert.False(share.activeSelf);
+        GameController.StartLevel(0);
+        game.stack.PushView("GamePanel");
+        Assert.False(game.game.shareButton.gameObject.activeSelf);
+
+        game.game.shareButton.onClick.Invoke();
+        Frames(1);
+        Assert.True(share.activeSelf);
+        var shot = (Texture2D)dialog.uiImage.texture;
+        Assert.Equal((720, 1280), (shot.width, shot.height));
+        Assert.Equal(new Vector2(576, 1024), dialog.uiImage.rectTransform.sizeDelta);
+        Seconds(1.1f);
+        Assert.Equal(Vector3.one, dialog.dialog.transform.localScale);
+        Assert.Equal(0.7f, share.GetComponent<Image>().color.a, 3);
+        Click(dialog.cancelButton.gameObject);
+        Assert.False(share.activeSelf);
+        Assert.True(ApplicationView.enableKeyback);
+        game.game.shareButton.onClick.Invoke();
+        Frames(1);
+        Assert.True(share.activeSelf && dialog.uiImage.texture != shot);
         Assert.Empty(errors);
     }
 
@@ -299,36 +344,6 @@ public class RestTests : RestScene
         pages[1].OnShowLeaderBoard();
         Assert.Equal(("SubLevelPanel", 1), (stack.currentView.name, UserData.currentHardLevel));
         Assert.Empty(errors);
-    }
-
-    // The level panel view as the scene holds it: its scroll of five pages, the page and page-point prefabs.
-    static LevelPanel LevelPanel(GameObject view)
-    {
-        ((RectTransform)view.transform).sizeDelta = new Vector2(480, 854);
-        var panel = view.AddComponent<LevelPanel>();
-        panel.content = UI("Content", view.transform).transform;
-        view.AddComponent<ScrollRect>().content = (RectTransform)panel.content;
-        view.AddComponent<FixedRectScroll>().fixedItemCount = 5;
-        var page = Prefab("LevelPage").AddComponent<LevelPage>();
-        Set(page, "_dialog", UI("Dialog", page.transform).transform);
-        page.IconRank = Sprite("rank");
-        page.IconLock = Sprite("lock");
-        page.title = Add<HardTitle>("Title", page.transform, typeof(Image));
-        Set(page.title, "_text", Label("Text", page.title.transform));
-        Set(page.title, "_bgImages", new Sprite[0]);
-        page.icon = Add<Image>("Icon", page.transform);
-        page.entry = Add<LevelEntry>("Entry", page.transform);
-        page.entry.rankGold = Add<Image>("Gold", page.entry.transform);
-        page.entry.percent = Label("Percent", page.entry.transform);
-        page.entry.lockImage = Add<Image>("Lock", page.entry.transform);
-        Set(page, "_leaderboardButton", Add<Button>("Rank", page.transform, typeof(Image)));
-        var point = Prefab("PagePoint").AddComponent<PagePoint>();
-        point.gameObject.AddComponent<Image>();
-        point.white = Sprite("white");
-        point.grey = Sprite("grey");
-        panel.PrefabLevelPage = page.gameObject;
-        panel.PrefabPagePoint = point.gameObject;
-        return panel;
     }
 
     [Fact]
