@@ -1,6 +1,6 @@
 /*
- * Handles the store-rating prompt. iRate forwards prompting, the should-prompt check and the
- * launch flag to iRateAndroid. iRateAndroid loads localized dialog text once in its static
+ * Handles the store-rating prompt. iRate forwards prompting, the should-prompt check, the
+ * thresholds and the launch flag to iRateAndroid. iRateAndroid loads localized dialog text once in its static
  * constructor and keeps its counters in PlayerPrefs. It shows a native Android AlertDialog over
  * JNI, and ButtonCallback routes each button press back into C#. iRateiOS wraps native functions
  * that are linked into the iOS build.
@@ -28,7 +28,8 @@ public class iRate
     public static int daysUntilPrompt
     {
         set
-        {    
+        {
+            iRateAndroid.daysUntilPrompt = value;
         }
     }
 
@@ -36,6 +37,7 @@ public class iRate
     {
         set
         {
+            iRateAndroid.usesUntilPrompt = value;
         }
     }
 

@@ -120,6 +120,7 @@ namespace CA
                         {
                             _mono.RunOnUnityThread(() =>
                             {
+                                _adInfo = adInfo;
                                 Database.SaveResponse(rspString);
                                 IsLastShowed = false;
                                 string image;
