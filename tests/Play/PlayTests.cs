@@ -101,7 +101,7 @@ public class PlayTests : AdsTest
         Assert.Equal(1, UserData.GetUnlockSubLevel(0));
         Assert.Equal(("0", "100"), (s.end.goldGet.text, s.gold.text));
         Assert.DoesNotContain(s.end.stars, i => i.enabled);
-        Assert.True(Wait(() => PlayerPrefs.HasKey("iRate_promptDate")));
+        Assert.True(Wait(() => AndroidDevice.dialog != null && AndroidDevice.dialog.isShowing));
         Seconds(2.5f);
         Assert.All(s.end.stars, i => Assert.True(i.enabled));
         Assert.Equal("30", s.end.goldGet.text);
