@@ -30,6 +30,8 @@ public class PlayTests : AdsTest
         Seconds(0.4f);
     }
 
+    Text Number(Map.Cell c) { return (Text)Get(s.Cell(c.row, c.col), "_number"); }
+
     void Ok() { Click(s.ok.gameObject); Frames(1); }
 
     [Fact]
@@ -66,7 +68,7 @@ public class PlayTests : AdsTest
         Assert.Equal(0, cell.userValue);
         Seconds(0.4f);
         Assert.Equal(cell.number, cell.userValue);
-        Assert.Equal(cell.number.ToString(), ((Text)Get(view, "_number")).text);
+        Assert.Equal(cell.number.ToString(), Number(cell).text);
 
         var other = empty[1];
         Select(other);
@@ -170,7 +172,7 @@ public class PlayTests : AdsTest
         GameController.StartLevel(2);
         s.stack.PushView("GamePanel");
         Assert.Equal(e[1].number, GameController.map.GetCell(e[1].row, e[1].col).userValue);
-        Assert.Equal(e[1].number.ToString(), ((Text)Get(s.Cell(e[1].row, e[1].col), "_number")).text);
+        Assert.Equal(e[1].number.ToString(), Number(e[1]).text);
         Assert.Equal(2, UserData.currentCostTime);
         Seconds(1);
         Assert.Equal(3, UserData.currentCostTime);
@@ -201,7 +203,7 @@ public class PlayTests : AdsTest
         Click(s.restore.gameObject);
         Assert.Equal(e[0].number, GameController.map.GetCell(e[0].row, e[0].col).userValue);
         Assert.Equal(0, GameController.map.GetCell(e[1].row, e[1].col).userValue);
-        Assert.Equal(e[0].number.ToString(), ((Text)Get(s.Cell(e[0].row, e[0].col), "_number")).text);
+        Assert.Equal(e[0].number.ToString(), Number(e[0]).text);
         UserData.gold = 10;
         Click(s.snap.gameObject);
         Assert.Equal(10, UserData.gold);
@@ -218,8 +220,6 @@ public class PlayTests : AdsTest
         Assert.Equal(e[0].number, UserData.LoadMapFromSnap(0, 1).GetCell(e[0].row, e[0].col).userValue);
         Assert.Empty(errors);
     }
-
-    Text Number(Map.Cell c) { return (Text)Get(s.Cell(c.row, c.col), "_number"); }
 
     [Fact]
     public void The_answer_is_bought_with_gold_after_confirming_refused_when_short_and_then_shown_and_hidden()
@@ -280,7 +280,7 @@ public class PlayTests : AdsTest
         UserData.gold = 4;
         Click(s.help.gameObject);
         Assert.Equal(("WatchDialog", 4), (s.stack.currentView.name, UserData.gold));
-        Assert.Contains("No video available now", ((WatchVideoDialog)s.watch.GetComponent<WatchVideoDialog>()).des.text);
+        Assert.Contains("No video available now", s.watch.GetComponent<WatchVideoDialog>().des.text);
         Assert.Empty(errors);
     }
 
