@@ -14,17 +14,22 @@ public abstract class NetTest : EngineTest
 {
     protected const string Game = "https://gameservice.example/dailysudoku";
     protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "sudoku-server-" + Guid.NewGuid().ToString("N"));
-    /// <summary>A throwaway pair in the form of Resources/key: the server holds the private half, the tests encrypt as CryptUtil does.</summary>
-    protected readonly RSA key = RSA.Create(1024);
+    /// <summary>The private half of the shipped Resources/key, as the server holds it.</summary>
+    protected readonly RSA key = RSA.Create();
     protected WebServer server;
 
-    protected NetTest() { StartServer(); }
+    protected NetTest()
+    {
+        key.FromXmlString(File.ReadAllText(Path.Combine(Application.dataPath, "stubs/Server/private_key")));
+        StartServer();
+    }
 
-    protected void StartServer()
+    /// <summary>(Re)starts the server on the stored data; another private key makes it refuse the game's encrypted values.</summary>
+    protected void StartServer(RSA privateKey = null)
     {
         var clock = server?.clock;
         server?.Dispose();
-        server = new WebServer(0, dataDir, key.ToXmlString(true));
+        server = new WebServer(0, dataDir, (privateKey ?? key).ToXmlString(true));
         if (clock != null) server.clock = clock;
         NetworkSettings.Redirect("gameservice.example", server.url);
         NetworkSettings.Redirect("adserver.example", server.url);
@@ -48,6 +53,15 @@ public abstract class NetTest : EngineTest
         var clock = Stopwatch.StartNew();
         while (!condition() && clock.Elapsed.TotalSeconds < seconds) { Thread.Sleep(1); EngineLoop.Step(1f / 30f); }
         return condition();
+    }
+
+    /// <summary>Runs a GameNet call and waits for its answer.</summary>
+    protected static T Net<T>(Action<Action<T>> call) where T : class
+    {
+        T result = null;
+        call(r => result = r);
+        Wait(() => result != null);
+        return result;
     }
 
     protected static Http Complete(Http request)
