@@ -1,44 +1,44 @@
-// The six endpoints GameNet calls, through Http and GameNet.URLS' shapes: answers computed from what was stored.
+// The six endpoints through GameNet: answers computed from what was stored.
 using System;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
+using static GameNet;
 
 public class GameServiceTests : NetTest
 {
-    static string[] Names(JsonNode payload) { return payload["rankList"].AsArray().Select(r => (string)r["name"]).ToArray(); }
+    static CommonResult Name(string uid, string name) { return Net<CommonResult>(d => PostUpdateName(uid, name, d)); }
+    static void Pass(string uid, int hard, int n) { Assert.True(Net<CommonResult>(d => UploadPass(uid, hard, n, d)).success); }
+    static PassRankResult.Payload Rank(string uid, int hard) { return Net<PassRankResult>(d => GetRank(uid, hard, d)).payload; }
+    static DailyResponse.Payload Daily(string uid) { return Net<DailyResponse>(d => GetDaily(uid, d)).payload; }
+    static bool Score(string uid, int day, int hard, int seconds) { return Net<CommonResult>(d => UploadDailyScore(uid, day, hard, seconds, d)).success; }
 
     [Fact]
     public void NamesAndPassCountsRankPerDifficulty()
     {
-        Assert.True((bool)Post("/updateName", "uid", "a", "name", "Ann")["success"]);
-        Post("/updateName", "uid", "b", "name", "Ben");
-        var taken = Post("/updateName", "uid", "c", "name", " ann ");
-        Assert.False((bool)taken["success"]);
-        Assert.Contains("already used", (string)taken["error"]);
-        Assert.True((bool)Post("/updateName", "uid", "a", "name", "Ann")["success"]);
-        Assert.False((bool)Post("/updateName", "uid", "c", "name", "   ")["success"]);
+        Assert.True(Name("a", "Ann").success);
+        Name("b", "Ben");
+        var taken = Name("c", " ann ");
+        Assert.False(taken.success);
+        Assert.Contains("already used", taken.error);
+        Assert.True(Name("a", "Ann").success);
+        Assert.False(Name("c", "   ").success);
 
-        Post("/uploadPassCount", "uid", "a", "hard", 1, "value", Encrypt(5));
-        Post("/uploadPassCount", "uid", "b", "hard", 1, "value", Encrypt(9));
-        Post("/uploadPassCount", "uid", "c", "hard", 1, "value", Encrypt(7));
-        Post("/uploadPassCount", "uid", "b", "hard", 2, "value", Encrypt(1));
-        var rank = Get(string.Format(Game + "/getRank?uid={0}&hard={1}", "c", 1))["payload"];
-        Assert.Equal(new[] { "Ben", "No name", "Ann" }, Names(rank));
-        Assert.Equal(new[] { 9, 7, 5 }, rank["rankList"].AsArray().Select(r => (int)r["totalPass"]));
-        Assert.Equal(1, (int)rank["selfRankNumber"]);
+        Pass("a", 1, 5); Pass("b", 1, 9); Pass("c", 1, 7); Pass("b", 2, 1);
+        var rank = Rank("c", 1);
+        Assert.Equal(new[] { "Ben", "No name", "Ann" }, rank.rankList.Select(r => r.name));
+        Assert.Equal(new[] { 9, 7, 5 }, rank.rankList.Select(r => r.totalPass));
+        Assert.Equal(1, rank.selfRankNumber);
 
-        Post("/uploadPassCount", "uid", "a", "hard", 1, "value", Encrypt(12));
-        rank = Get(Game + "/getRank?uid=a&hard=1")["payload"];
-        Assert.Equal("Ann", Names(rank)[0]);
-        Assert.Equal(0, (int)rank["selfRankNumber"]);
-        Assert.Equal(new[] { "Ben" }, Names(Get(Game + "/getRank?uid=a&hard=2")["payload"]));
-        Assert.Equal(-1, (int)Get(Game + "/getRank?uid=a&hard=2")["payload"]["selfRankNumber"]);
+        Pass("a", 1, 12);
+        rank = Rank("a", 1);
+        Assert.Equal(("Ann", 0), (rank.rankList[0].name, rank.selfRankNumber));
+        Assert.Equal(new[] { "Ben" }, Rank("a", 2).rankList.Select(r => r.name));
+        Assert.Equal(-1, Rank("a", 2).selfRankNumber);
 
-        var plain = Post("/uploadPassCount", "uid", "a", "hard", 1, "value", "99");
-        Assert.False((bool)plain["success"]);
+        var plain = Complete(Http.Create().SetFormData("uid", "a").SetFormData("hard", 1).SetFormData("value", "99").Post(Game + "/uploadPassCount"));
+        Assert.Contains("Invalid pass count", plain.responseText);
         StartServer();
-        Assert.Equal(12, (int)Get(Game + "/getRank?uid=a&hard=1")["payload"]["rankList"][0]["totalPass"]);
+        Assert.Equal(12, Rank("a", 1).rankList[0].totalPass);
     }
 
     [Fact]
@@ -46,11 +46,11 @@ public class GameServiceTests : NetTest
     {
         var now = new DateTime(2024, 3, 1, 18, 0, 0, DateTimeKind.Utc);
         server.clock = () => now;
-        var first = Get(Game + "/getDaily?uid=a")["payload"]["level"];
-        Assert.Equal(1, (int)first["dayIndex"]);
-        Assert.InRange((int)first["hard"], 0, 4);
-        Assert.Equal(6 * 3600, (int)first["expiredRestTimeSeconds"]);
-        string question = (string)first["level"]["questing"], answer = (string)first["level"]["answer"];
+        var first = Daily("a").level;
+        Assert.Equal(1, first.dayIndex);
+        Assert.InRange(first.hard, 0, 4);
+        Assert.Equal(6 * 3600, first.expiredRestTimeSeconds);
+        string question = first.level.questing, answer = first.level.answer;
         Assert.Matches("^[1-9]{81}$", answer);
         for (int i = 0; i < 81; i++)
         {
@@ -62,41 +62,36 @@ public class GameServiceTests : NetTest
         Assert.InRange(question.Count(ch => ch != '0'), 17, 45);
 
         now = now.AddHours(5);
-        var later = Get(Game + "/getDaily?uid=b")["payload"]["level"];
-        Assert.Equal(1, (int)later["dayIndex"]);
-        Assert.Equal(question, (string)later["level"]["questing"]);
-        Assert.Equal(3600, (int)later["expiredRestTimeSeconds"]);
+        var later = Daily("b").level;
+        Assert.Equal((1, question, 3600), (later.dayIndex, later.level.questing, later.expiredRestTimeSeconds));
 
         now = now.AddHours(2);
-        var next = Get(Game + "/getDaily?uid=a")["payload"]["level"];
-        Assert.Equal(2, (int)next["dayIndex"]);
-        Assert.NotEqual(answer, (string)next["level"]["answer"]);
-        Assert.Equal(23 * 3600, (int)next["expiredRestTimeSeconds"]);
+        var next = Daily("a").level;
+        Assert.Equal(2, next.dayIndex);
+        Assert.NotEqual(answer, next.level.answer);
+        Assert.Equal(23 * 3600, next.expiredRestTimeSeconds);
     }
 
     [Fact]
     public void DailyScoresKeepTheBestTimeAndRankFastestFirst()
     {
         server.clock = () => new DateTime(2024, 3, 1, 12, 0, 0, DateTimeKind.Utc);
-        var daily = Get(Game + "/getDaily?uid=a")["payload"]["level"];
-        int day = (int)daily["dayIndex"], hard = (int)daily["hard"];
-        Post("/updateName", "uid", "b", "name", "Ben");
-        Post("/uploadDailyScore", "uid", "a", "dayIndex", day, "hard", hard, "passSeconds", Encrypt(300));
-        Post("/uploadDailyScore", "uid", "b", "dayIndex", day, "hard", hard, "passSeconds", Encrypt(200));
-        Post("/uploadDailyScore", "uid", "a", "dayIndex", day, "hard", hard, "passSeconds", Encrypt(250));
-        Post("/uploadDailyScore", "uid", "a", "dayIndex", day, "hard", hard, "passSeconds", Encrypt(400));
-        Assert.False((bool)Post("/uploadDailyScore", "uid", "c", "dayIndex", day, "hard", (hard + 1) % 5, "passSeconds", Encrypt(100))["success"]);
-        Assert.False((bool)Post("/uploadDailyScore", "uid", "c", "dayIndex", day + 1, "hard", hard, "passSeconds", Encrypt(100))["success"]);
+        var daily = Daily("a").level;
+        int day = daily.dayIndex, hard = daily.hard;
+        Name("b", "Ben");
+        Score("a", day, hard, 300); Score("b", day, hard, 200); Score("a", day, hard, 250); Score("a", day, hard, 400);
+        Assert.False(Score("c", day, (hard + 1) % 5, 100));
+        Assert.False(Score("c", day + 1, hard, 100));
 
         StartServer();
-        var rank = Get(string.Format(Game + "/getDailyRank?uid={0}&dayIndex={1}&hard={2}", "a", day, hard))["payload"];
-        Assert.Equal(new[] { "Ben", "No name" }, Names(rank));
-        Assert.Equal(new[] { 200, 250 }, rank["rankList"].AsArray().Select(r => (int)r["passTime"]));
-        Assert.Equal(new[] { "b", "a" }, rank["rankList"].AsArray().Select(r => (string)r["uid"]));
-        Assert.All(rank["rankList"].AsArray(), r => Assert.Equal((day, hard), ((int)r["dayIndex"], (int)r["hard"])));
-        Assert.Equal(1, (int)rank["selfRankNumber"]);
-        Assert.Equal(0, (int)Get(Game + "/getDaily?uid=b")["payload"]["selfRankNumber"]);
-        Assert.Equal(-1, (int)Get(Game + "/getDaily?uid=c")["payload"]["selfRankNumber"]);
-        Assert.False((bool)Get(string.Format(Game + "/getDailyRank?uid=a&dayIndex={0}&hard={1}", day + 1, hard))["success"]);
+        var rank = Net<DailyRankResponse>(d => GetDailyRank("a", day, hard, d)).payload;
+        Assert.Equal(new[] { "Ben", "No name" }, rank.rankList.Select(r => r.name));
+        Assert.Equal(new[] { 200, 250 }, rank.rankList.Select(r => r.passTime));
+        Assert.Equal(new[] { "b", "a" }, rank.rankList.Select(r => r.uid));
+        Assert.All(rank.rankList, r => Assert.Equal((day, hard), (r.dayIndex, r.hard)));
+        Assert.Equal(1, rank.selfRankNumber);
+        Assert.Equal(0, Daily("b").selfRankNumber);
+        Assert.Equal(-1, Daily("c").selfRankNumber);
+        Assert.False(Net<DailyRankResponse>(d => GetDailyRank("a", day + 1, hard, d)).success);
     }
 }

@@ -3,8 +3,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
-using System.Text;
-using System.Text.Json.Nodes;
 using System.Threading;
 using SudokuServer;
 using UnityEngine;
@@ -42,11 +40,6 @@ public abstract class NetTest : EngineTest
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 
-    protected string Encrypt(int value)
-    {
-        return Convert.ToBase64String(key.Encrypt(Encoding.UTF8.GetBytes(value.ToString()), RSAEncryptionPadding.Pkcs1));
-    }
-
     /// <summary>Steps frames in real time until the condition holds (network answers take real time).</summary>
     protected static bool Wait(Func<bool> condition, double seconds = 10)
     {
@@ -70,22 +63,5 @@ public abstract class NetTest : EngineTest
         request.OnCompleted(http => done = http);
         Wait(() => done != null);
         return done;
-    }
-
-    protected static JsonNode Json(Http request)
-    {
-        var http = Complete(request);
-        Xunit.Assert.False(http.hasError, http.error);
-        return JsonNode.Parse(http.responseText);
-    }
-
-    protected static JsonNode Get(string url) { return Json(Http.Create().Get(url)); }
-
-    /// <summary>A form post as GameNet sends it: name, value, name, value...</summary>
-    protected static JsonNode Post(string endpoint, params object[] form)
-    {
-        var http = Http.Create().SetContentType("application/x-www-form-urlencoded;charset=utf-8");
-        for (int i = 0; i < form.Length; i += 2) http.SetFormData((string)form[i], form[i + 1]);
-        return Json(http.Post(Game + endpoint));
     }
 }

@@ -14,7 +14,7 @@ public class NameRankTests : OnlineScene
     [Fact]
     public void AnAcceptedNameIsSavedAndTheDirectedViewPushed()
     {
-        menu.GetComponent<RankButton>().OpenRank();
+        s.menu.GetComponent<RankButton>().OpenRank();
         Assert.Equal("InputNameDialog", current);
         EnterName(" Ann ");
         Assert.Equal("NetworkLoading", current);
@@ -38,7 +38,7 @@ public class NameRankTests : OnlineScene
 
         stack.PopView();
         Application.internetReachability = NetworkReachability.NotReachable;
-        menu.GetComponent<RankButton>().OpenRank();
+        s.menu.GetComponent<RankButton>().OpenRank();
         Assert.Equal("No network connection, please try again later.", Message());
         Assert.Equal(new[] { "MenuPanel" }, Shown());
     }
@@ -52,8 +52,8 @@ public class NameRankTests : OnlineScene
         Net<CommonResult>(d => PostUpdateName("b", "Ben", d));
         Net<CommonResult>(d => UploadPass("b", 2, 9, d));
         Net<CommonResult>(d => UploadPass("c", 2, 3, d));
-        Set(menu.GetComponent<LevelPage>(), "_level", 2);
-        Click(menu.transform.Find("Leaderboard").gameObject);
+        Set(s.menu.GetComponentInChildren<LevelPage>(), "_level", 2);
+        Click(s.menu.transform.Find("LevelPage/Leaderboard").gameObject);
         Assert.Equal("RankPanel", current);
         Assert.True(Wait(() => Rows(rankList).Length == 3));
         Assert.Equal(new[] { "1 Ben 9", "2 Ann 7", "3 No name 3" }, Rows(rankList).Select(r => string.Join(" ", r)));
@@ -68,11 +68,11 @@ public class NameRankTests : OnlineScene
     {
         UserData.playerName = "Ann";
         StartServer(RSA.Create(1024));
-        menu.GetComponent<RankButton>().OpenRank();
+        s.menu.GetComponent<RankButton>().OpenRank();
         Assert.Equal("Invalid pass count", Message());
         Assert.Equal("MenuPanel", current);
         server.Dispose();
-        menu.GetComponent<RankButton>().OpenRank();
+        s.menu.GetComponent<RankButton>().OpenRank();
         Assert.Equal("Cannot connect to destination host", Message());
         Assert.Equal("MenuPanel", current);
         Assert.Empty(Rows(rankList));

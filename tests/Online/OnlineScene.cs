@@ -1,51 +1,31 @@
-// The Main scene's online views as the scene holds them: the "main" stack with the menu (RankButton, LevelPage),
-// DialogMessage, NetworkLoading, InputNameDialog, RankPanel and DailyMenu, and the row prefabs they load.
+// The Main scene's online views as the scene holds them, on GameScene's "main" stack: RankButton and a LevelPage
+// on the menu, InputNameDialog, RankPanel and DailyMenu, and the row prefabs they load.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using SelleNix.Effects;
 using SelleNix.UI;
 using UDesign;
-using ULocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public abstract class OnlineScene : NetTest
 {
+    protected readonly GameScene.Main s;
     protected readonly UIStack stack;
-    protected readonly GameObject menu, rankList, dailyList, challenge;
+    protected readonly GameObject rankList, dailyList, challenge;
     protected readonly InputNameDialog nameDialog;
     protected readonly DailyMenu daily;
-    readonly Text message;
-    readonly Button messageOk;
 
     protected OnlineScene()
     {
-        const BindingFlags S = BindingFlags.NonPublic | BindingFlags.Static;
-        typeof(UserData).GetField("_storagePath", S).SetValue(null, persistentPath);
-        typeof(DailyData).GetField("_payload", S).SetValue(null, null);
-        typeof(DailyData).GetField("_playingStatus", S).SetValue(null, null);
+        s = GameScene.Build();
+        stack = s.stack;
         DailyData.MarkRankDirty();
-        UserData.isDailyMode = false;
-        if (!Localize.ExistModule("default"))
-            Localize.Load("default", "csv", "English", new string[0], p => Resources.Load<TextAsset>("StringRes/" + Path.GetFileNameWithoutExtension(p)), null);
-
-        var root = UI("main");
-        root.SetActive(false);
-        stack = Set(root.AddComponent<UIStack>(), "_defaultView", "MenuPanel");
-        menu = View("MenuPanel", typeof(RankButton), typeof(LevelPage));
-        Set(menu.GetComponent<LevelPage>(), "_leaderboardButton", Btn("Leaderboard", menu.transform));
-
-        var dialog = View("DialogMessage", typeof(DialogMessage)).GetComponent<DialogMessage>();
-        var box = UI("Root", dialog.transform);
-        Set(dialog, "_root", box);
-        Set(dialog, "_text", message = Label("Text", box.transform));
-        Set(dialog, "_ok", messageOk = Btn("OK", box.transform));
-        Set(dialog, "_no", Btn("No", box.transform));
-        View("NetworkLoading", typeof(NetworkLoading));
+        s.menu.AddComponent<RankButton>();
+        var page = Hidden(UI("LevelPage", s.menu.transform));
+        Set(page.AddComponent<LevelPage>(), "_leaderboardButton", Btn("Leaderboard", page.transform)).gameObject.SetActive(true);
 
         nameDialog = View("InputNameDialog", typeof(Image), typeof(InputNameDialog)).GetComponent<InputNameDialog>();
         nameDialog.dialog = UI("Dialog", nameDialog.transform);
@@ -84,18 +64,21 @@ public abstract class OnlineScene : NetTest
         self.transform.SetParent(t, false);
         Set(daily, "_selfRankItem", self.GetComponent<DailyRankItem>());
         daily.goldFlyEff = UI("GoldFly", t, typeof(ParticleFlyEffect)).GetComponent<ParticleFlyEffect>();
-        var coin = UI("Coin", daily.goldFlyEff.transform, typeof(Image));
-        coin.SetActive(false);
-        Set(daily.goldFlyEff, "_particle", coin);
+        Set(daily.goldFlyEff, "_particle", Hidden(UI("Coin", daily.goldFlyEff.transform, typeof(Image))));
         Prefab("DailyRankItem", typeof(DailyRankItem), "_rank", "_name", "_passTime");
-
-        root.SetActive(true);
-        Frames(1);
     }
+
+    static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
 
     protected static Text Label(string name, Transform parent) { return UI(name, parent, typeof(Text)).GetComponent<Text>(); }
     static Button Btn(string name, Transform parent) { return UI(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>(); }
-    GameObject View(string name, params Type[] components) { return UI(name, stack.transform, new[] { typeof(UIView) }.Concat(components).ToArray()); }
+    // Views join the running stack inactive, as it keeps the views it does not show.
+    GameObject View(string name, params Type[] components)
+    {
+        var go = Hidden(UI(name, stack.transform));
+        foreach (var c in new[] { typeof(UIView) }.Concat(components)) go.AddComponent(c);
+        return go;
+    }
 
     static GameObject Row(string name, Type type, params string[] texts)
     {
@@ -140,9 +123,9 @@ public abstract class OnlineScene : NetTest
     protected string Message(bool ok = true)
     {
         Assert.True(Wait(() => current == "DialogMessage"), "no message over " + current);
-        var text = message.text;
+        var text = s.messageText.text;
         Frames(1);
-        if (ok) Click(messageOk.gameObject);
+        if (ok) Click(s.ok.gameObject);
         return text;
     }
 }
