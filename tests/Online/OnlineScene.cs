@@ -70,8 +70,9 @@ public abstract class OnlineScene : NetTest
 
     static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
 
-    protected static Text Label(string name, Transform parent) { return UI(name, parent, typeof(Text)).GetComponent<Text>(); }
+    static Text Label(string name, Transform parent) { return UI(name, parent, typeof(Text)).GetComponent<Text>(); }
     static Button Btn(string name, Transform parent) { return UI(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>(); }
+
     // Views join the running stack inactive, as it keeps the views it does not show.
     GameObject View(string name, params Type[] components)
     {
@@ -120,12 +121,11 @@ public abstract class OnlineScene : NetTest
     protected string current { get { return stack.currentView.name; } }
 
     /// <summary>The message DialogMessage shows, once it is on top; OK taps it away.</summary>
-    protected string Message(bool ok = true)
+    protected string Message()
     {
         Assert.True(Wait(() => current == "DialogMessage"), "no message over " + current);
-        var text = s.messageText.text;
         Frames(1);
-        if (ok) Click(s.ok.gameObject);
-        return text;
+        Click(s.ok.gameObject);
+        return s.messageText.text;
     }
 }
