@@ -7,12 +7,9 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Once = 1,
         Loop = 2,
         PingPong = 4,
-        Default = 0,
         ClampForever = 8,
-        Clamp = 1,
     }
 
     [Serializable]
@@ -31,8 +28,6 @@ namespace UnityEngine
         public float value { get => m_Value; set => m_Value = value; }
         public float inTangent { get => m_InTangent; set => m_InTangent = value; }
         public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
-        public float inWeight { get => m_InWeight; set => m_InWeight = value; }
-        public float outWeight { get => m_OutWeight; set => m_OutWeight = value; }
     }
 
     [Serializable]
@@ -50,56 +45,6 @@ namespace UnityEngine
         {
             get => m_Keys.ToArray();
             set => m_Keys = value == null ? new List<Keyframe>() : value.OrderBy(k => k.time).ToList();
-        }
-
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) SmoothTangents(index, 0f);
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time) index++;
-            if (index < m_Keys.Count && m_Keys[index].time == key.time) return -1;
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            Keyframe old = m_Keys[index];
-            m_Keys.RemoveAt(index);
-            if (m_Keys.Exists(k => k.time == key.time)) key.time = old.time;
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-        public void ClearKeys() { m_Keys.Clear(); }
-
-        public void SmoothTangents(int index, float weight)
-        {
-            int n = m_Keys.Count;
-            if (n < 2 || index < 0 || index >= n) return;
-            Keyframe key = m_Keys[index];
-            float m;
-            if (index == 0) m = Slope(m_Keys[0], m_Keys[1]);
-            else if (index == n - 1) m = Slope(m_Keys[n - 2], m_Keys[n - 1]);
-            else m = (1f + weight) * 0.5f * Slope(m_Keys[index - 1], key) + (1f - weight) * 0.5f * Slope(key, m_Keys[index + 1]);
-            key.inTangent = m;
-            key.outTangent = m;
-            m_Keys[index] = key;
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            float dx = b.time - a.time;
-            return dx != 0f ? (b.value - a.value) / dx : 0f;
         }
 
         public float Evaluate(float time)
@@ -141,26 +86,11 @@ namespace UnityEngine
             return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
         }
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public void CopyFrom(AnimationCurve other)
-        {
-            keys = other.keys;
-            preWrapMode = other.preWrapMode;
-            postWrapMode = other.postWrapMode;
         }
 
         public override bool Equals(object o) => o is AnimationCurve c && Equals(c);
