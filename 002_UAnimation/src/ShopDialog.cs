@@ -21,6 +21,7 @@ public class ShopDialog : IDialog
     public override void Show()
     {
         base.Show();
+        gameObject.SetActive(true);
     }
 
     public override void Hide()

@@ -303,8 +303,10 @@ public class RestTests : RestScene
         Frames(1);
         Assert.False(shop.gameObject.activeSelf);
         DialogManager.Load<ShopDialog>().Show();
+        Assert.True(shop.gameObject.activeSelf);
         Assert.False(ApplicationView.enableKeyback);
         DialogManager.Hide<ShopDialog>();
+        Assert.False(shop.gameObject.activeSelf);
         DialogManager.Hide<ShareDialog>();
         Assert.True(ApplicationView.enableKeyback);
         Assert.Empty(errors);
