@@ -31,7 +31,6 @@ namespace UnityEngine
     {
         readonly Type type;
         public AndroidJavaClass(string className) : base((object)null) { type = JavaVM.Find(className); }
-        public void CallStatic(string methodName, params object[] args) { JavaVM.Invoke(type, null, methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return JavaVM.ToManaged<T>(JavaVM.Invoke(type, null, methodName, args)); }
         public T GetStatic<T>(string fieldName)
         {

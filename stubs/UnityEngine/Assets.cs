@@ -26,7 +26,6 @@ namespace UnityEngine
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
         }
-        public byte[] bytes { get { return _bytes; } }
         public override string ToString() { return text; }
     }
 
@@ -79,7 +78,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static Object Load(string path, Type type)
         {
             if (registered.TryGetValue(path, out var r))
@@ -115,12 +113,8 @@ namespace UnityEngine
         }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path) }; }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
-        public static T[] LoadAll<T>(string path) where T : Object { var o = Load<T>(path); return o == null ? new T[0] : new[] { o }; }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return EngineLoop.FindAll(typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return EngineLoop.FindAll(type); }
         public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
     /// <summary>JSON of an object's public and [SerializeField] fields, as Unity's JsonUtility writes and reads it.</summary>

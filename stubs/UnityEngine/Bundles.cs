@@ -8,19 +8,12 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
     }
 
     public class AssetBundleManifest : Object
     {
         internal string[] bundles = new string[0];
         public string[] GetAllAssetBundles() { return bundles; }
-        public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
     }
 
     public class AssetBundle : Object
@@ -29,7 +22,6 @@ namespace UnityEngine
         {
             return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, System.Type type)
         {
@@ -37,8 +29,6 @@ namespace UnityEngine
             return Resources.Load(name, type);
         }
         public AssetBundleRequest LoadAssetAsync(string name, System.Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 }
 

@@ -315,7 +315,6 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForSeconds ws: return Time.time >= st.waitUntil - 1e-6f;
-                case WaitForSecondsRealtime wr: return Time.realtimeSinceStartup >= st.waitUntil - 1e-6f;
                 case CustomYieldInstruction cy: return !cy.keepWaiting;
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
@@ -339,7 +338,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { st.stack.Push(nested); continue; }
                 st.waiting = y;
                 if (y is WaitForSeconds ws) st.waitUntil = Time.time + ws.seconds;
-                if (y is WaitForSecondsRealtime wr) st.waitUntil = Time.realtimeSinceStartup + wr.waitTime;
                 return;
             }
         }
@@ -375,15 +373,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static double timeAsDouble { get { return time; } }
 
         internal static void ResetClock()
         {
@@ -414,24 +405,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        float until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0) until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < until) return true;
-                until = -1; return false;
-            }
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -441,26 +415,9 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

@@ -137,10 +137,8 @@ namespace UnityEngine
         readonly UnityWebRequest request;
         public WWW(string url) { request = UnityWebRequest.Get(url); request.SendWebRequest(); }
         public override bool keepWaiting { get { return !request.isDone; } }
-        public bool isDone { get { return request.isDone; } }
         public string error { get { return request.error; } }
         public byte[] bytes { get { return request.downloadHandler.data ?? new byte[0]; } }
-        public string text { get { return request.downloadHandler.text ?? ""; } }
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public static string EscapeURL(string s) { return HttpUtility.UrlEncode(s); }
         public static string UnEscapeURL(string s) { return HttpUtility.UrlDecode(s); }

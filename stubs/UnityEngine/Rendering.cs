@@ -9,15 +9,11 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -28,12 +24,8 @@ namespace UnityEngine
         {
             this.width = width; this.height = height; pixels = new Color[width * height];
         }
-        public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         /// <summary>Reads the screen: the stand-in renders nothing, so the pixels read are clear.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
@@ -56,7 +48,6 @@ namespace UnityEngine
         internal byte[] encoded;
         /// <summary>A plain byte dump standing in for the JPG encoder: size first, then RGBA bytes.</summary>
         public byte[] EncodeToJPG(int quality = 75) { return Encode(); }
-        public byte[] EncodeToPNG() { return Encode(); }
         byte[] Encode()
         {
             var bytes = new List<byte>(BitConverter.GetBytes(width).Concat(BitConverter.GetBytes(height)));
@@ -69,9 +60,6 @@ namespace UnityEngine
     {
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Sprite : Object
@@ -79,7 +67,6 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0)); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -97,16 +84,11 @@ namespace UnityEngine
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public Shader shader { get; set; }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; foreach (var p in source.props) props[p.Key] = p.Value; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? v as Texture : null; }
         public void SetFloat(string name, float value) { props[name] = value; }
         public float GetFloat(string name) { return props.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-        public void SetColor(string name, Color value) { props[name] = value; }
-        public Color GetColor(string name) { return props.TryGetValue(name, out var v) && v is Color c ? c : Color.white; }
-        public bool HasProperty(string name) { return props.ContainsKey(name); }
     }
 
     public class MaterialPropertyBlock
@@ -114,7 +96,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public void SetColor(string name, Color value) { props[name] = value; }
-        public void SetFloat(string name, float value) { props[name] = value; }
         public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? v as Texture : null; }
         public Color GetColor(string name) { return props.TryGetValue(name, out var v) && v is Color c ? c : Color.white; }
         public void Clear() { props.Clear(); }
@@ -126,16 +107,12 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles { get; set; } = new int[0];
         public Color[] colors { get; set; } = new Color[0];
-        public int vertexCount { get { return vertices.Length; } }
         public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; colors = new Color[0]; }
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
     }
 
     public class Renderer : Component
@@ -143,11 +120,7 @@ namespace UnityEngine
         MaterialPropertyBlock block;
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties; }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { }
         public MaterialPropertyBlock propertyBlock { get { return block; } }
     }
 
@@ -156,27 +129,15 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
-
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera") ?? FindObjectOfType<Camera>(); } }
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public void Render() { }
 
         /// <summary>Orthographic mapping: the camera's view is orthographicSize high and sits at its position.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
@@ -197,56 +158,30 @@ namespace UnityEngine
     {
         public static int drawCalls { get; private set; }
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { drawCalls++; }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { drawCalls++; }
-        public static void Blit(Texture source, RenderTexture dest) { drawCalls++; }
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { drawCalls++; }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     public class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
     }
 
-    public sealed class AudioClip : Object
-    {
-        public float length { get; set; }
-        public int samples { get; set; }
-        public int channels { get; set; } = 1;
-        public int frequency { get; set; } = 44100;
-    }
+    public sealed class AudioClip : Object { }
 
     /// <summary>Plays nothing: keeps the clips asked for, in order.</summary>
     public sealed class AudioSource : Behaviour
     {
         public readonly List<AudioClip> played = new List<AudioClip>();
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public void Play() { if (clip != null) { played.Add(clip); isPlaying = true; } }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { if (c != null) played.Add(c); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     [Serializable]
@@ -254,9 +189,6 @@ namespace UnityEngine
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Light2D" };
         public int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
         public static int GetMask(params string[] layerNames)
@@ -272,16 +204,11 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public float gravityScale { get; set; } = 1f;
-        public Vector2 velocity { get; set; }
-        public bool simulated { get; set; } = true;
     }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
     }
 
@@ -303,20 +230,14 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     /// <summary>
@@ -406,11 +327,6 @@ namespace UnityEngine
             Vector3 world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(screenPoint);
             localPoint = rect.InverseTransformPoint(world);
             return true;
-        }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var p);
-            return rect.rect.Contains(p);
         }
     }
 }

@@ -11,27 +11,19 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenu : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     public class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
     public enum RuntimeInitializeLoadType { AfterSceneLoad = 0, BeforeSceneLoad = 1, AfterAssembliesLoaded = 2, BeforeSplashScreen = 3, SubsystemRegistration = 4 }
@@ -63,23 +55,13 @@ namespace UnityEngine
             Application.RaiseLog(text, stack, type);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
@@ -96,44 +78,31 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
         internal static bool logToConsole = true;
 
         public static string persistentDataPath { get; set; }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
         /// <summary>The game's folder: every Resources folder below it is searched by Resources.Load.</summary>
         public static string dataPath { get; set; }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get; set; }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isPlaying { get; set; } = true;
-        public static bool isFocused { get; set; } = true;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string identifier { get; set; } = "com.example.sudoku";
-        public static string bundleIdentifier { get { return identifier; } }
         public static string productName { get; set; } = "Daily Sudoku";
-        public static string companyName { get; set; } = "SelleNix";
-        public static string version { get; set; } = "1.0";
-        public static string unityVersion { get { return "2019.4"; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         /// <summary>Every URL passed to OpenURL, in order.</summary>
         public static readonly List<string> openedUrls = new List<string>();
         public static bool quitRequested { get; private set; }
 
         public static void OpenURL(string url) { openedUrls.Add(url); }
         public static void Quit() { quitRequested = true; EngineLoop.Broadcast("OnApplicationQuit"); quitting?.Invoke(); }
-        public static void Quit(int exitCode) { Quit(); }
         public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) { }
-        public static StackTraceLogType GetStackTraceLogType(LogType logType) { return StackTraceLogType.ScriptOnly; }
 
         internal static void RaiseLog(string condition, string stack, LogType type)
         {
             logMessageReceived?.Invoke(condition, stack, type);
-            logMessageReceivedThreaded?.Invoke(condition, stack, type);
         }
 
         internal static void ResetSettings(string persistent, string data)
@@ -142,7 +111,7 @@ namespace UnityEngine
             Directory.CreateDirectory(persistentDataPath);
             if (data != null) dataPath = data;
             if (dataPath == null) dataPath = FindDataPath();
-            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null;
+            logMessageReceived = null; quitting = null;
             openedUrls.Clear(); quitRequested = false;
             platform = RuntimePlatform.Android; isEditor = false; isPlaying = true;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -160,51 +129,32 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
     public static class Screen
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
         public static float dpi { get; set; } = 320;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get; set; } = "device-0001";
         public static string deviceModel { get; set; } = "Stand-in Device";
-        public static string deviceName { get; set; } = "stand-in";
         public static string operatingSystem { get; set; } = "Android OS 10 / API-29";
         public static string graphicsDeviceName { get; set; } = "None";
         public static int systemMemorySize { get; set; } = 4096;
-        public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323, Mouse1 = 324 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     /// <summary>Input as plain state: a host or test presses keys for the next frame with Press.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static int downFrame = -1;
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount { get { return 0; } }
-        public static bool multiTouchEnabled { get; set; }
         /// <summary>Makes GetKeyDown(key) true during the next frame.</summary>
         public static void Press(KeyCode key) { down.Add(key); downFrame = Time.frameCount + 1; }
         public static bool GetKeyDown(KeyCode key) { return Time.frameCount == downFrame && down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
         internal static void Clear() { down.Clear(); downFrame = -1; }
     }
 
@@ -224,22 +174,15 @@ namespace UnityEngine
         static void Set(string key, string v) { values[key] = v; Save(); }
 
         public static void SetInt(string key, int value) { Set(key, "i:" + value); }
-        public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
         public static int GetInt(string key, int defaultValue = 0)
         {
             return values.TryGetValue(key, out var v) && v.StartsWith("i:") ? int.Parse(v.Substring(2)) : defaultValue;
         }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return values.TryGetValue(key, out var v) && v.StartsWith("f:") ? float.Parse(v.Substring(2), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        }
         public static string GetString(string key, string defaultValue = "")
         {
             return values.TryGetValue(key, out var v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
         }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
     }
 }

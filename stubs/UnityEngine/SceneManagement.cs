@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -24,18 +22,12 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return active; }
-        public static int sceneCount { get { return 1; } }
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             loadRequests.Add(sceneName);
             active = new Scene { name = sceneName, buildIndex = loadRequests.Count };
             sceneLoaded?.Invoke(active, mode);
-        }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadScene(sceneName, mode);
-            return new AsyncOperation();
         }
 
         internal static void ResetScenes()

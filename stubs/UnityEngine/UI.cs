@@ -9,22 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public sealed class Canvas : Behaviour
-    {
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-        public Canvas rootCanvas { get { var c = this; foreach (var p in GetComponentsInParent<Canvas>(true)) c = p; return c; } }
-        public static void ForceUpdateCanvases() { }
-    }
+    public sealed class Canvas : Behaviour { }
 
     public sealed class CanvasGroup : Behaviour
     {
@@ -41,8 +26,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
@@ -63,34 +46,18 @@ namespace UnityEngine.EventSystems
         protected override void OnEnable() { current = this; }
     }
 
-    public class AbstractEventData
-    {
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public void Reset() { used = false; }
-    }
+    public class AbstractEventData { }
 
     public class BaseEventData : AbstractEventData
     {
         public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
         public EventSystem currentInputModule { get; private set; }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public int pointerId { get; set; }
-        public int clickCount { get; set; } = 1;
-        public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public Camera pressEventCamera { get; set; }
-        public bool dragging { get; set; }
     }
 
     public static class ExecuteEvents
@@ -98,10 +65,6 @@ namespace UnityEngine.EventSystems
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick((PointerEventData)e);
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, e) => h.OnPointerDown((PointerEventData)e);
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, e) => h.OnPointerUp((PointerEventData)e);
-        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, e) => h.OnBeginDrag((PointerEventData)e);
-        public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag((PointerEventData)e);
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, e) => h.OnEndDrag((PointerEventData)e);
 
         /// <summary>Calls the handler on every active and enabled component of the object that implements T.</summary>
@@ -116,13 +79,6 @@ namespace UnityEngine.EventSystems
             }
             return handlers.Length > 0;
         }
-
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            for (var t = root == null ? null : root.transform; t != null; t = t.parent)
-                if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-            return null;
-        }
     }
 }
 
@@ -134,8 +90,6 @@ namespace UnityEngine.UI
         readonly List<Color32> colors = new List<Color32>();
         readonly List<Vector2> uvs = new List<Vector2>();
         readonly List<int> indices = new List<int>();
-        public int currentVertCount { get { return positions.Count; } }
-        public int currentIndexCount { get { return indices.Count; } }
         public void Clear() { positions.Clear(); colors.Clear(); uvs.Clear(); indices.Clear(); }
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { positions.Add(position); colors.Add(color); uvs.Add(uv0); }
         public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
@@ -161,9 +115,6 @@ namespace UnityEngine.UI
 
     public class Shadow : BaseMeshEffect
     {
-        public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance { get; set; } = new Vector2(1, -1);
-        public bool useGraphicAlpha { get; set; } = true;
         public override void ModifyMesh(VertexHelper vh) { }
     }
 
@@ -178,7 +129,6 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public static Material defaultGraphicMaterial { get { return _default ?? (_default = new Material(Shader.Find("UI/Default"))); } }
         public virtual Material material { get { return _material ?? defaultGraphicMaterial; } set { _material = value; } }
         public virtual Texture mainTexture { get { return null; } }
@@ -197,26 +147,14 @@ namespace UnityEngine.UI
             foreach (var m in GetComponents<IMeshModifier>()) if (!(m is Behaviour b) || b.enabled) m.ModifyMesh(vh);
         }
         protected override void OnEnable() { SetAllDirty(); }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
-        public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-        public int fillOrigin { get; set; }
-        public bool preserveAspect { get; set; }
         public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
         public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
@@ -224,21 +162,14 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
         public override Texture mainTexture { get { return texture; } }
-        public void SetNativeSize() { if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
     }
 
     public class Text : MaskableGraphic
     {
         string _text = "";
         public virtual string text { get { return _text; } set { _text = value ?? ""; } }
-        public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
         public float lineSpacing { get; set; } = 1f;
         /// <summary>Measured as half the font size per character of the longest line: there is no font renderer.</summary>
         public float preferredWidth { get { return _text.Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
@@ -248,8 +179,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public virtual bool IsInteractable()
         {
             foreach (var g in GetComponentsInParent<CanvasGroup>())
@@ -275,11 +204,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff { get; set; }
-    }
-
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
@@ -287,7 +211,6 @@ namespace UnityEngine.UI
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
         public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Graphic graphic { get; set; }
-        public ToggleGroup group { get; set; }
         public bool isOn
         {
             get { return _isOn; }
@@ -299,19 +222,15 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-        public void SetIsOnWithoutNotify(bool value) { _isOn = value; }
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         string _text = "";
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
         public int characterLimit { get; set; }
         public string text
         {
@@ -328,12 +247,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public class RectMask2D : UIBehaviour { }
-
     public class ScrollRect : UIBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         RectTransform _viewport;
@@ -341,13 +256,7 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get { return _viewport ?? (RectTransform)transform; } set { _viewport = value; } }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public MovementType movementType { get; set; } = MovementType.Elastic;
-        public bool inertia { get; set; } = true;
-        public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public void StopMovement() { velocity = Vector2.zero; }
 
         /// <summary>The content's rect in the viewport's space.</summary>
         Rect ContentInView()
@@ -405,24 +314,16 @@ namespace UnityEngine.UI
         protected override void OnEnable() { UpdatePrevData(); }
     }
 
-    public interface ILayoutElement { }
-
-    public class LayoutElement : UIBehaviour, ILayoutElement
+    public class LayoutElement : UIBehaviour
     {
         public bool ignoreLayout { get; set; }
         public float minWidth { get; set; } = -1;
         public float minHeight { get; set; } = -1;
         public float preferredWidth { get; set; } = -1;
         public float preferredHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1;
-        public float flexibleHeight { get; set; } = -1;
     }
 
-    public abstract class LayoutGroup : UIBehaviour, ILayoutElement
-    {
-        public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; }
-    }
+    public abstract class LayoutGroup : UIBehaviour { }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
@@ -445,20 +346,7 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public ScreenMatchMode screenMatchMode { get; set; }
         public float matchWidthOrHeight { get; set; }
-        public float scaleFactor { get; set; } = 1f;
     }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
-
-    public class GraphicRaycaster : UIBehaviour { }
 }
