@@ -22,7 +22,6 @@ namespace UnityEngine
         static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         static MainThreadContext context;
-        static float _fixedDelta = 1f / 30f;
 
         public static bool inFrame { get; private set; }
 
@@ -213,8 +212,7 @@ namespace UnityEngine
         // ---- destroy ------------------------------------------------------------------------------------
         internal static void QueueDestroy(Object obj, float delay)
         {
-            destroyQueue.Add((obj, Time.time + delay));
-            if (!inFrame && delay <= 0) { } // processed at the end of the next frame, as Unity does
+            destroyQueue.Add((obj, Time.time + delay)); // processed at the end of a frame, as Unity does
         }
 
         static void ProcessDestroys()
@@ -269,7 +267,6 @@ namespace UnityEngine
                 return null;
             }
             var st = new CoroutineState { owner = owner, root = routine, handle = new Coroutine() };
-            st.handle.state = st;
             st.stack.Push(routine);
             coroutines.Add(st);
             Advance(st);
@@ -395,7 +392,6 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal EngineLoop.CoroutineState state;
         internal bool done;
     }
 

@@ -45,8 +45,11 @@ namespace UnityEngine
         internal virtual void DestroyNow()
         {
             destroyed = true;
-            if (this is ScriptableObject so) EngineLoop.Send(so, "OnDisable");
-            if (this is ScriptableObject so2) EngineLoop.Send(so2, "OnDestroy");
+            if (this is ScriptableObject)
+            {
+                EngineLoop.Send(this, "OnDisable");
+                EngineLoop.Send(this, "OnDestroy");
+            }
         }
         public static void DontDestroyOnLoad(Object target) { }
 
