@@ -131,6 +131,27 @@ public class GameController
         onStart?.Invoke();
     }
 
+    /// <summary>
+    /// 提示：在选中的格子填入正确数字，已填对时填第一个没填对的格子
+    /// </summary>
+    public static void Help()
+    {
+        var cell = NumberSelector.selectedCell;
+        if (cell == null || cell.userValue == cell.number)
+        {
+            cell = map.cells.Find(c => c.userValue != c.number);
+        }
+
+        cell.userValue = cell.number;
+        InvokeCellUpdate(cell);
+        map.helpUseCount += 1;
+        onHelp?.Invoke();
+        if (map.isWin)
+        {
+            EndGame(true);
+        }
+    }
+
     private static bool _isLevelDataDirty = false;
     public static bool isLevelDataDirty
     {

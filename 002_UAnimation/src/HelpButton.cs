@@ -45,5 +45,9 @@ public class HelpButton : MonoBehaviour, IPointerClickHandler
         {
             this.GetStack().PushView("WatchDialog", PushMode.Additive, null);
         }
+        else
+        {
+            GameController.Help();
+        }
     }
 }

@@ -14,7 +14,7 @@ public class UserData
     /// <summary>
     /// 难度等级数量
     /// </summary>
-    private static int[] levelCount = new int[] { 500, 500, 500, 500, 500 };
+    private static int[] levelCount = new int[] { 3, 3, 3, 3, 3 };
     public static event Action<int> onErrorCountUpdate;
     public static event Action<int> onGoldUpdate;
 

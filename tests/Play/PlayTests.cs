@@ -268,19 +268,33 @@ public class PlayTests : AdsTest
     }
 
     [Fact]
-    public void Help_costs_more_each_use_and_without_gold_offers_the_video_dialog()
+    public void Help_fills_the_selected_or_first_wrong_cell_for_more_gold_each_use_and_without_gold_offers_the_video_dialog()
     {
         Play(0, 0);
-        GameController.map.helpUseCount = 2;
-        GameController.SaveCurrent();
-        GameController.StartLevel(0);
-        Assert.Equal("5", s.helpCost.text);
+        var empty = Empty();
+        Assert.Equal("1", s.helpCost.text);
         Click(s.help.gameObject);
-        Assert.Equal(95, UserData.gold);
+        Assert.Equal((empty[0].number, 99, "3"), (empty[0].userValue, UserData.gold, s.helpCost.text));
+        Assert.Equal(empty[0].number.ToString(), Number(empty[0]).text);
+        Select(empty[3]);
+        Click(s.help.gameObject);
+        Assert.Equal((empty[3].number, 0, 96, "5"), (empty[3].userValue, empty[1].userValue, UserData.gold, s.helpCost.text));
         UserData.gold = 4;
         Click(s.help.gameObject);
-        Assert.Equal(("WatchDialog", 4), (s.stack.currentView.name, UserData.gold));
+        Assert.Equal(("WatchDialog", 4, empty.Length - 2), (s.stack.currentView.name, UserData.gold, Empty().Length));
         Assert.Contains("No video available now", s.watch.GetComponent<WatchVideoDialog>().des.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void The_last_level_of_a_difficulty_ends_without_next()
+    {
+        UserData.SetUnlockSubLevel(0, 2);
+        Play(0, 2);
+        Win();
+        Assert.False(s.endNext.gameObject.activeSelf);
+        Click(s.endMenu.gameObject);
+        Assert.Equal(("MenuPanel", 2), (s.stack.currentView.name, UserData.currentSubLevel));
         Assert.Empty(errors);
     }
 

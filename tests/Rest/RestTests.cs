@@ -325,7 +325,7 @@ public class RestTests : RestScene
         var points = panel.GetComponentsInChildren<PagePoint>();
         Assert.Equal((5, 5), (pages.Length, points.Length));
         Assert.Equal(new[] { "Beginner", "Easy", "Medium", "Hard", "Expert" }, pages.Select(p => p.title.GetComponentInChildren<Text>().text));
-        Assert.Equal(("3/500", "rank", 0.006f), (pages[2].entry.percent.text, pages[2].icon.sprite.name, pages[2].entry.rankGold.fillAmount));
+        Assert.Equal(("3/3", "rank", 1f), (pages[2].entry.percent.text, pages[2].icon.sprite.name, pages[2].entry.rankGold.fillAmount));
         Assert.Equal("grey white", points[1].image.sprite.name + " " + points[2].image.sprite.name);
         Assert.Equal(0.5f, panel.GetComponent<ScrollRect>().horizontalNormalizedPosition, 3);
         Seconds(0.6f);
@@ -345,6 +345,47 @@ public class RestTests : RestScene
         stack.PopView();
         pages[1].OnShowLeaderBoard();
         Assert.Equal(("SubLevelPanel", 1), (stack.currentView.name, UserData.currentHardLevel));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void SubLevelPanelStartsTheTappedLevelAndNotALockedOne()
+    {
+        LevelPanel panel = null;
+        SubLevelPanel sub = null;
+        var s = GameScene.Build(root =>
+        {
+            panel = LevelPanel(UI("LevelPanel", root.transform, typeof(UIView)));
+            sub = UI("SubLevelPanel", root.transform, typeof(UIView)).AddComponent<SubLevelPanel>();
+            sub.content = UI("Content", sub.transform).transform;
+            var item = Prefab("SubLevelItem").AddComponent<SubLevelItem>();
+            item.gameObject.AddComponent<Image>();
+            item.gameObject.AddComponent<Button>();
+            item.number = Label("Number", item.transform);
+            var stars = new GameObject[3];
+            for (int i = 0; i < 3; i++) stars[i] = UI("Star" + i, item.transform, typeof(Image));
+            item.stars = Set(UI("Stars", item.transform).AddComponent<StarGroup>(), "_filledStars", stars);
+            item.lockImage = UI("Lock", item.transform, typeof(Image));
+            sub.PrefabSubLevelItem = item.gameObject;
+        });
+        UserData.SetUnlockSubLevel(1, 1);
+        UserData.SetStarCount(1, 0, 2);
+        s.stack.PushView("LevelPanel");
+        var page = panel.content.GetComponentsInChildren<LevelPage>()[1];
+        page.entry.gameObject.AddComponent<Button>().onClick.AddListener(page.OnShowLeaderBoard);
+        Click(page.entry.gameObject);
+        var items = sub.content.GetComponentsInChildren<SubLevelItem>();
+        Assert.Equal(new[] { "1", "2", "3" }, items.Select(i => i.number.text));
+        Assert.Equal(new[] { true, true, false }, ((GameObject[])Get(items[0].stars, "_filledStars")).Select(g => g.activeSelf));
+        Assert.Equal(new[] { false, false, true }, items.Select(i => i.lockImage.activeSelf));
+
+        Click(items[2].gameObject);
+        Assert.Equal(("SubLevelPanel", null), (s.stack.currentView.name, GameController.map));
+        Click(items[1].gameObject);
+        Seconds(1);
+        var level = LevelDataLoader.LoadDefault(1, 1).cells.First(c => c.isShow);
+        Assert.Equal(("GamePanel", "Easy-2"), (s.stack.currentView.name, s.game.level.text));
+        Assert.Equal(level.number.ToString(), ((Text)Get(s.Cell(level.row, level.col), "_number")).text);
         Assert.Empty(errors);
     }
 
