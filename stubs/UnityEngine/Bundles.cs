@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's AssetBundle API (Unity's engine, not available here): a bundle is a file name and
-// the assets a host or test registered under it with Resources.Register; nothing is decoded.
+// the assets a host or test registered under it with Resources.Register; nothing is decoded. The manifest lists
+// the other files of its bundle's folder, the bundles built beside it.
 using System.IO;
 using System.Linq;
 
@@ -18,14 +19,16 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        string path;
         public static AssetBundle LoadFromFile(string path)
         {
-            return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+            return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path), path = path } : null;
         }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, System.Type type)
         {
-            if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest { name = name };
+            if (type == typeof(AssetBundleManifest))
+                return new AssetBundleManifest { name = name, bundles = Directory.GetFiles(Path.GetDirectoryName(path)).Select(Path.GetFileName).Where(f => f != this.name).ToArray() };
             return Resources.Load(name, type);
         }
         public AssetBundleRequest LoadAssetAsync(string name, System.Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }

@@ -167,7 +167,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        string _text = "";
+        [SerializeField] string _text = "";
         public virtual string text { get { return _text; } set { _text = value ?? ""; } }
         public int fontSize { get; set; } = 14;
         public float lineSpacing { get; set; } = 1f;

@@ -43,21 +43,30 @@ public class ServicesTests : EngineTest
     }
 
     [Fact]
-    public void Boot_loads_without_bundles_and_opens_Main_and_UAssets_copies_registered_prefabs()
+    public void Boot_loads_without_bundles_or_every_bundle_and_opens_Main_and_UAssets_copies_registered_prefabs()
     {
         new GameObject("Boot").AddComponent<Boot>();
         Assert.True(Until(() => SceneManager.loadRequests.Contains("Main")));
         Assert.Empty(errors);
 
         var prefab = new GameObject("UnlockText", typeof(RectTransform));
-        prefab.AddComponent<Text>();
+        prefab.AddComponent<Text>().text = "Unlocked!";
         new GameObject("Shadow", typeof(RectTransform)).transform.SetParent(prefab.transform, false);
         Resources.Register("Assets/Prefabs/UnlockText.prefab", prefab);
         var a = UAssets.LoadInstantiate<Text>("Assets/Prefabs/UnlockText.prefab");
         var b = UAssets.LoadInstantiate<Text>("Assets/Prefabs/UnlockText.prefab");
-        Assert.Equal("Shadow", a.transform.GetChild(0).name);
+        Assert.Equal(("Shadow", "Unlocked!"), (a.transform.GetChild(0).name, a.text));
         Assert.True(a != b && a.gameObject != prefab && b.gameObject != prefab);
         Assert.Null(UAssets.LoadInstantiate<GameObject>("Assets/Prefabs/None.prefab"));
+
+        var data = Application.dataPath;
+        Application.dataPath = persistentPath;
+        Directory.CreateDirectory(AssetBundleManager.BundleFolder);
+        foreach (var f in new[] { "Android", "ui" }) File.WriteAllText(Path.Combine(AssetBundleManager.BundleFolder, f), "");
+        new GameObject("Boot").AddComponent<Boot>();
+        var loaded = Until(() => AssetBundleManager.GetLoadedAssetBundle("ui", out _) != null);
+        Application.dataPath = data;
+        Assert.True(loaded);
     }
 
     [Fact]
