@@ -32,16 +32,23 @@ namespace UnityEngine
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.clear);
         }
-        /// <summary>Keeps the encoded bytes and reads a PNG's size from its header (no decoding of pixels).</summary>
+        /// <summary>Keeps the encoded bytes and reads a PNG's size from its header (no decoding of pixels), or the size
+        /// and pixels of what EncodeToJPG wrote.</summary>
         public bool LoadImage(byte[] data)
         {
-            if (data == null || data.Length < 24) return false;
+            if (data == null || data.Length < 8) return false;
             encoded = data;
-            if (data[0] == 0x89 && data[1] == 'P')
+            int w = BitConverter.ToInt32(data, 0), h = BitConverter.ToInt32(data, 4);
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P')
             {
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
                 height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
                 pixels = new Color[width * height];
+            }
+            else if (w >= 0 && h >= 0 && data.Length == 8 + 4L * w * h)
+            {
+                width = w; height = h;
+                pixels = Enumerable.Range(0, w * h).Select(i => (Color)new Color32(data[8 + 4 * i], data[9 + 4 * i], data[10 + 4 * i], data[11 + 4 * i])).ToArray();
             }
             return true;
         }

@@ -119,6 +119,7 @@ public class CloudAtlasTests : NetTest
         Launch();
         Assert.Equal(ad.id, CloudAtlas.adInfo.id);
         Assert.True(CloudAtlas.hasCachedAd && CloudAtlas.canShow);
+        Assert.Equal((640, 360), (CloudAtlas.texture.width, CloudAtlas.texture.height));
         CloudAtlas.Show();
         Assert.Equal(1, Database.GetShowCount(ad.package));
         Launch();
