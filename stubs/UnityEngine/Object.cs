@@ -71,6 +71,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         bool _activeSelf = true;
+        internal bool destroying;
         internal Transform _transform;
 
         public GameObject() : this("New Game Object") { }
@@ -163,10 +164,13 @@ namespace UnityEngine
 
         internal override void DestroyNow()
         {
-            if (destroyed) return;
+            if (destroyed || destroying) return;
             if (activeInHierarchy) EngineLoop.HierarchyActiveChanged(this, false);
             foreach (var child in _transform.children.ToArray()) child.gameObject.DestroyNow();
+            destroying = true;
             foreach (var c in components.ToArray()) if (!(c is Transform)) c.DestroyNow();
+            // As in the engine, every component stays reachable until each OnDestroy of the object has run.
+            foreach (var c in components.ToArray()) if (!(c is Transform)) { components.Remove(c); c.destroyed = true; }
             _transform.SetParent(null, false);
             EngineLoop.roots.Remove(this);
             _transform.destroyed = true;
@@ -201,6 +205,7 @@ namespace UnityEngine
             if (this is MonoBehaviour mb) mb.StopAllCoroutines();
             if (this is Behaviour b2 && b2.awoken) EngineLoop.Send(b2, "OnDestroy");
             else if (!(this is Behaviour)) EngineLoop.Send(this, "OnDestroy");
+            if (_gameObject.destroying) return;
             _gameObject.components.Remove(this);
             destroyed = true;
         }

@@ -128,6 +128,7 @@ public class UISceneTests : EngineTest
             Take());
         var e = Assert.Throws<Exception>(() => scene.ToPage("Nowhere"));
         Assert.Contains("Can not find dynamic Page named:Nowhere", e.Message);
+        Assert.Empty(errors);
     }
 
     [Fact]
