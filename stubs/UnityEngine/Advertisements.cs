@@ -1,7 +1,8 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements, SDK 3.x): a plain ad network answering on the main thread,
 // a frame after each call. Initialize completes; a placement fills after a load (queued until initialized) and
 // reports ready to every listener; a show starts and finishes as the viewer acts (UnityAdsStandIn.viewerAction,
-// Finished unless a test says the viewer skipped or the video failed) and uses the fill up.
+// Finished unless a test says the viewer skipped or the video failed) and uses the fill up. Without
+// enablePerPlacementLoad the SDK loads by itself: a placement, once filled, fills again after each show.
 using System;
 using System.Collections.Generic;
 
@@ -40,7 +41,7 @@ namespace UnityEngine.Advertisements
         static readonly List<IUnityAdsListener> listeners = new List<IUnityAdsListener>();
         static readonly HashSet<string> ready = new HashSet<string>();
         static readonly List<string> pendingLoads = new List<string>();
-        static bool initializing;
+        static bool initializing, perPlacementLoad;
 
         public static bool isInitialized { get; private set; }
         public static bool isSupported { get { return UnityAdsStandIn.supported; } }
@@ -62,7 +63,7 @@ namespace UnityEngine.Advertisements
             if (isInitialized || initializing) return;
             if (string.IsNullOrEmpty(gameId)) { Later(() => Each(l => l.OnUnityAdsDidError("Unity Ads SDK failed to initialize: invalid game id"))); return; }
             initializing = true;
-            Advertisement.gameId = gameId; Advertisement.testMode = testMode;
+            Advertisement.gameId = gameId; Advertisement.testMode = testMode; perPlacementLoad = enablePerPlacementLoad;
             Later(() =>
             {
                 isInitialized = true;
@@ -92,7 +93,7 @@ namespace UnityEngine.Advertisements
             Later(() =>
             {
                 if (result != ShowResult.Failed) Each(l => l.OnUnityAdsDidStart(placementId));
-                Later(() => Each(l => l.OnUnityAdsDidFinish(placementId, result)));
+                Later(() => { Each(l => l.OnUnityAdsDidFinish(placementId, result)); if (!perPlacementLoad) Load(placementId); });
             });
         }
 

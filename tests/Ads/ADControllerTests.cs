@@ -19,6 +19,7 @@ public class ADControllerTests : AdsTest
         Assert.True(Wait(() => results.Count == 1));
         Assert.Equal(RewardVideoShowResult.reward, results[0]);
         Assert.False(ADController.IsRewardVideoReady());
+        Assert.True(Wait(ADController.IsRewardVideoReady));
 
         Assert.True(Await(ADController.ShowInterst()));
         Assert.True(Wait(() => sdk.events.Contains("finish video Finished")));

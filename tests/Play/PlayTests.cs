@@ -264,6 +264,12 @@ public class PlayTests : AdsTest
         Ok();
         Click(s.showAnswer.gameObject);
         Assert.True(GameController.isAnswerVisible);
+        Play(2, 1);
+        Assert.True(s.answerAd.activeSelf && !s.answerGold.activeSelf);
+        Click(s.showAnswer.gameObject);
+        Frames(1);
+        Ok();
+        Assert.True(Wait(() => GameController.map.gotAnswer));
         Assert.Empty(errors);
     }
 
