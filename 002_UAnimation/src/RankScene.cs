@@ -100,7 +100,7 @@ public class RankScene : MonoBehaviour, IUIEventListener
                                 rankItem.playerName = rank.name;
                                 rankItem.score = rank.totalPass;
                                 rankItem.number = index;
-                                if (index == selfNumber) rankItem.isSelf = true; // after number, whose colors cover it
+                                rankItem.isSelf = index == selfNumber;
                             },
                             data = rankList.Select<GameNet.PassRank, object>(arg =>
                             {

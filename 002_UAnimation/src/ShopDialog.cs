@@ -21,7 +21,6 @@ public class ShopDialog : IDialog
     public override void Show()
     {
         base.Show();
-        gameObject.SetActive(true);
     }
 
     public override void Hide()

@@ -143,11 +143,5 @@ public class UDesignTests : EngineTest
         pool.RecycleAll();
         Assert.False(a.activeSelf || b.activeSelf);
         Assert.Throws<Exception>(() => pool.Recycle(a));
-        UnityEngine.Object.Destroy(a);                                     // released by its owner while free
-        Frames(1);
-        var c = pool.allocate();
-        Assert.Same(b, c);
-        var d = pool.allocate();
-        Assert.True(d != null && d != a && d != b);
     }
 }

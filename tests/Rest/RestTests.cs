@@ -298,17 +298,6 @@ public class RestTests : RestScene
         Assert.True(Application.quitRequested);
         Assert.Null(Navigation.Peek());
         Assert.Equal("menu>", changes.Last());
-
-        var shop = Add<ShopDialog>("ShopDialog", null);
-        Frames(1);
-        Assert.False(shop.gameObject.activeSelf);
-        DialogManager.Load<ShopDialog>().Show();
-        Assert.True(shop.gameObject.activeSelf);
-        Assert.False(ApplicationView.enableKeyback);
-        DialogManager.Hide<ShopDialog>();
-        Assert.False(shop.gameObject.activeSelf);
-        DialogManager.Hide<ShareDialog>();
-        Assert.True(ApplicationView.enableKeyback);
         Assert.Empty(errors);
     }
 

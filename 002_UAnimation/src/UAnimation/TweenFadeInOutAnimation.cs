@@ -1,6 +1,6 @@
 /*
- * Alpha fade asset like the plain fade one, except that it hands onComplete to Go, so a bunch or
- * other caller learns when the fade finishes.
+ * Alpha fade asset, the same as the plain fade one under another menu name: it hands onComplete
+ * to Go, so a bunch or other caller learns when the fade finishes.
  */
 using UnityEngine;
 

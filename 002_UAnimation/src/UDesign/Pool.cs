@@ -24,13 +24,13 @@ namespace UDesign
             {
                 ret = _freeElements[0];
                 _freeElements.RemoveAt(0);
-                if (ret != null && !ret.Equals(null)) // This entry is valid(May be released by other elements).
+                if (ret != null) // This entry is valid(May be released by other elements).
                 {
                     break;
                 }
             }
 
-            if ((ret == null || ret.Equals(null)) && _freeElements.Count == 0) // There is no elements for allocating, request a new object.
+            if (ret == null && _freeElements.Count == 0) // There is no elements for allocating, request a new object.
             {
                 ret = onRequestNewElement();
             }
