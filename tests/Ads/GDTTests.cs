@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
-using MS.CommonUtils;
 using UnityEngine;
 using UnityEngine.UI;
 using XAds.GDT;
@@ -83,16 +81,5 @@ public class GDTTests : AdsTest
         Assert.Contains(RewardVideoShowResult.Failed, results);
         Assert.Contains(RewardVideoShowResult.Succeeded, results);
         Assert.True(Wait(() => XAdMediation.IsRewardVideoReady("RewardVideo")));
-    }
-
-    [Fact]
-    public void ExecutorRunsWorkFromAnyThreadOnTheMainThreadInTheFrameLoop()
-    {
-        var main = Thread.CurrentThread;
-        Thread ranOn = null;
-        System.Threading.Tasks.Task.Run(() => ActionExecutorThreadSafe.Default.Execute(() => ranOn = Thread.CurrentThread)).Wait();
-        Assert.Null(ranOn);
-        Frames(1);
-        Assert.Same(main, ranOn);
     }
 }

@@ -56,12 +56,4 @@ public abstract class NetTest : EngineTest
         Wait(() => result != null);
         return result;
     }
-
-    protected static Http Complete(Http request)
-    {
-        Http done = null;
-        request.OnCompleted(http => done = http);
-        Wait(() => done != null);
-        return done;
-    }
 }
