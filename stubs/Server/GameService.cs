@@ -139,12 +139,8 @@ namespace SudokuServer
             byte[] data;
             try { data = Convert.FromBase64String(base64); }
             catch (FormatException) { return null; }
-            foreach (var padding in new[] { RSAEncryptionPadding.Pkcs1, RSAEncryptionPadding.OaepSHA1 })
-            {
-                try { return int.TryParse(Encoding.UTF8.GetString(rsa.Decrypt(data, padding)), out var n) ? n : (int?)null; }
-                catch (CryptographicException) { }
-            }
-            return null;
+            try { return int.TryParse(Encoding.UTF8.GetString(rsa.Decrypt(data, RSAEncryptionPadding.Pkcs1)), out var n) ? n : (int?)null; }
+            catch (CryptographicException) { return null; }
         }
 
         static string Arg(NameValueCollection args, string name)

@@ -42,10 +42,9 @@ namespace UnityEngine
     [JavaClass("com.qq.e.ads.banner2.UnifiedBannerView")]
     class UnifiedBannerView : GDTAd
     {
-        public int refreshSeconds = 30;
         public UnifiedBannerView(Activity activity, string appId, string posId, AndroidJavaProxy listener) : base(appId, posId, listener) { }
         public void loadAD() { Request("onADReceive", "onNoAD"); }
-        public void setRefresh(int seconds) { refreshSeconds = seconds; }
+        public void setRefresh(int seconds) { }
         public void destroy() { loaded = false; }
         protected internal override void onAttachedToWindow() { if (loaded) Answer("onADExposure"); }
     }

@@ -150,9 +150,8 @@ namespace UnityEngine
     class View
     {
         public ViewGroup parent;
-        public float translationX, translationY;
-        public void setTranslationX(float x) { translationX = x; }
-        public void setTranslationY(float y) { translationY = y; }
+        public void setTranslationX(float x) { }
+        public void setTranslationY(float y) { }
         protected internal virtual void onAttachedToWindow() { }
     }
 

@@ -195,7 +195,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Light2D" };
-        public int m_Mask;
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
         public static int GetMask(params string[] layerNames)

@@ -41,8 +41,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         protected override void OnEnable() { current = this; }
     }
 
@@ -50,8 +48,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
-        public EventSystem currentInputModule { get; private set; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -134,7 +131,6 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture { get { return null; } }
 
         public virtual void SetAllDirty() { SetVerticesDirty(); }
-        public virtual void SetMaterialDirty() { }
         public virtual void SetVerticesDirty()
         {
             var vh = new VertexHelper();
@@ -190,7 +186,6 @@ namespace UnityEngine.UI
         }
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler

@@ -4,8 +4,6 @@ using UnityEngine;
 
 namespace Dest.Math
 {
-    public enum IntersectionTypes { Empty, Point, Segment }
-
     public struct Ray2
     {
         public Vector2 Center;
@@ -22,9 +20,7 @@ namespace Dest.Math
 
     public struct Ray2Segment2Intr
     {
-        public IntersectionTypes IntersectionType;
         public Vector2 Point0;
-        public Vector2 Point1;
     }
 
     public static class Intersection
@@ -33,7 +29,7 @@ namespace Dest.Math
 
         static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
 
-        /// <summary>Where the ray meets the segment: one point, the overlapping part when they are collinear, or none.</summary>
+        /// <summary>Where the ray first meets the segment (the overlap's nearest point when they are collinear), or none.</summary>
         public static bool FindRay2Segment2(ref Ray2 ray, ref Segment2 segment, out Ray2Segment2Intr info)
         {
             info = new Ray2Segment2Intr();
@@ -43,18 +39,13 @@ namespace Dest.Math
             {
                 float t = Cross(w, d) / denom, s = Cross(w, ray.Direction) / denom;
                 if (t < -Epsilon || s < -Epsilon || s > 1 + Epsilon) return false;
-                info.IntersectionType = IntersectionTypes.Point;
                 info.Point0 = ray.Center + ray.Direction * t;
                 return true;
             }
             if (Mathf.Abs(Cross(w, ray.Direction)) > Epsilon) return false;
             float t0 = Vector2.Dot(segment.P0 - ray.Center, ray.Direction), t1 = Vector2.Dot(segment.P1 - ray.Center, ray.Direction);
-            if (t0 > t1) { var tmp = t0; t0 = t1; t1 = tmp; }
-            if (t1 < -Epsilon) return false;
-            t0 = Mathf.Max(t0, 0);
-            info.Point0 = ray.Center + ray.Direction * t0;
-            info.Point1 = ray.Center + ray.Direction * t1;
-            info.IntersectionType = t1 - t0 > Epsilon ? IntersectionTypes.Segment : IntersectionTypes.Point;
+            if (Mathf.Max(t0, t1) < -Epsilon) return false;
+            info.Point0 = ray.Center + ray.Direction * Mathf.Max(Mathf.Min(t0, t1), 0);
             return true;
         }
     }

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Rect : IEquatable<Rect>, IFormattable
+    public struct Rect : IEquatable<Rect>
     {
         private float m_XMin, m_YMin, m_Width, m_Height;
 
@@ -29,13 +29,7 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Rect r && Equals(r);
         public bool Equals(Rect other) => x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height);
         public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
-        public override string ToString() => ToString(null, null);
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format)) format = "F2";
-            if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return "(x:" + x.ToString(format, formatProvider) + ", y:" + y.ToString(format, formatProvider) + ", width:" + width.ToString(format, formatProvider) + ", height:" + height.ToString(format, formatProvider) + ")";
-        }
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
     [Serializable]
@@ -52,7 +46,7 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>, IFormattable
+    public struct Bounds : IEquatable<Bounds>
     {
         private Vector3 m_Center;
         private Vector3 m_Extents;
@@ -65,7 +59,6 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Bounds b && Equals(b);
         public bool Equals(Bounds other) => center.Equals(other.center) && extents.Equals(other.extents);
         public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
-        public override string ToString() => ToString(null, null);
-        public string ToString(string format, IFormatProvider formatProvider) => "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extents.ToString(format, formatProvider);
+        public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
     }
 }

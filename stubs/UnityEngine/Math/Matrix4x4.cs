@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>, IFormattable
+    public struct Matrix4x4 : IEquatable<Matrix4x4>
     {
         public float m00, m10, m20, m30;
         public float m01, m11, m21, m31;
@@ -136,14 +136,11 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
         public bool Equals(Matrix4x4 other) => GetColumn(0).Equals(other.GetColumn(0)) && GetColumn(1).Equals(other.GetColumn(1)) && GetColumn(2).Equals(other.GetColumn(2)) && GetColumn(3).Equals(other.GetColumn(3));
         public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-        public override string ToString() => ToString(null, null);
-        public string ToString(string format, IFormatProvider formatProvider)
+        public override string ToString()
         {
-            if (string.IsNullOrEmpty(format)) format = "F5";
-            if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
             string s = "";
             for (int i = 0; i < 4; i++)
-                s += this[i, 0].ToString(format, formatProvider) + "\t" + this[i, 1].ToString(format, formatProvider) + "\t" + this[i, 2].ToString(format, formatProvider) + "\t" + this[i, 3].ToString(format, formatProvider) + "\n";
+                s += string.Format(CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n", this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
             return s;
         }
     }
