@@ -224,11 +224,11 @@ namespace UnityEngine
         }
 
         // ---- Invoke -------------------------------------------------------------------------------------
-        class InvokeTimer { public MonoBehaviour target; public string method; public float at, repeat; }
+        class InvokeTimer { public MonoBehaviour target; public string method; public float at; }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time)
         {
-            invokes.Add(new InvokeTimer { target = mb, method = method, at = Time.time + time, repeat = repeat });
+            invokes.Add(new InvokeTimer { target = mb, method = method, at = Time.time + time });
         }
         internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
         internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.target == mb && (method == null || i.method == method)); }
@@ -239,7 +239,7 @@ namespace UnityEngine
             {
                 if (!i.target) { invokes.Remove(i); continue; }
                 if (i.at > Time.time + 1e-6f || !i.target.gameObject.activeInHierarchy) continue;
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 Send(i.target, i.method);
             }
         }

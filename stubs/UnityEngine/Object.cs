@@ -238,7 +238,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { EngineLoop.StopAllCoroutines(this); }
 
-        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
+        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
         public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
