@@ -98,9 +98,9 @@ public class RankScene : MonoBehaviour, IUIEventListener
                                 GameNet.PassRank rank = (GameNet.PassRank)data;
                                 var rankItem = obj.GetComponent<RankItem>();
                                 rankItem.playerName = rank.name;
+                                rankItem.isSelf = index == selfNumber;
                                 rankItem.score = rank.totalPass;
                                 rankItem.number = index;
-                                rankItem.isSelf = index == selfNumber;
                             },
                             data = rankList.Select<GameNet.PassRank, object>(arg =>
                             {
