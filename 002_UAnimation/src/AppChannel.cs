@@ -16,7 +16,7 @@ public class AppChannel{
 
 	public static bool hasChannel{
 		get {
-			return string.IsNullOrEmpty(Get()._channelID);
+			return !string.IsNullOrEmpty(Get()._channelID);
 		}
 	}
 

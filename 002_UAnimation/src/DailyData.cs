@@ -61,6 +61,7 @@ public class DailyData
 		if (status.isRewardGet)
 		{
 			Debug.LogError("Can not get reward");
+			onDone(new DailyResponse { success = false, error = "Can not get reward" });
 			return;
 		}
 		EconomicData.AddGold(EconomicData.GetDailyPassReward(status.hard));

@@ -28,7 +28,7 @@ public class DropAnim : MonoBehaviour
         Destroy(this);
     }
 
-    private void OnBecameInVisible()
+    private void OnBecameInvisible()
     {
         Destroy(this);
     }

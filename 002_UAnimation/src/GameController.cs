@@ -250,7 +250,7 @@ public class GameController
                 isWin = isWin,
                 starCount =  isWin ? star : 0,
                 costTime = UserData.currentCostTime,
-                goldGetNum = goldGet,
+                goldGetNum = isWin ? goldGet : 0,
             };
         }
         else

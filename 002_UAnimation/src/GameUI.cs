@@ -114,7 +114,7 @@ public class GameUI : MonoBehaviour, IUIEventListener, IEventSystemHandler
         tex.Apply();
         if (_screenTex != null)
         {
-            Resources.UnloadAsset(_screenTex);
+            Destroy(_screenTex);
         }
 
         _screenTex = tex;

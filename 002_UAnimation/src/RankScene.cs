@@ -98,16 +98,16 @@ public class RankScene : MonoBehaviour, IUIEventListener
                                 GameNet.PassRank rank = (GameNet.PassRank)data;
                                 var rankItem = obj.GetComponent<RankItem>();
                                 rankItem.playerName = rank.name;
-                                rankItem.isSelf = index == selfNumber;
                                 rankItem.score = rank.totalPass;
                                 rankItem.number = index;
+                                if (index == selfNumber) rankItem.isSelf = true;
                             },
                             data = rankList.Select<GameNet.PassRank, object>(arg =>
                             {
                                 return arg;
                             }).ToList()
                         });
-                        _poolList.dynamicList.scrollRect.verticalNormalizedPosition = 2;
+                        _poolList.dynamicList.scrollRect.verticalNormalizedPosition = 1;
 
                     }
                     else

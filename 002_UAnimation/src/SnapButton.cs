@@ -28,8 +28,7 @@ public class SnapButton : MonoBehaviour {
     void OnEnable()
     {
         UIStack stack = this.GetStack();
-        if (stack.currentView == null) return;
-        if (stack.currentView.name == "GamePanel") {
+        if (stack.currentView != null && stack.currentView.name == "GamePanel") {
             SetCanRestore(SnapUtil.HasSnap());
         }
         GameController.onStart += OnGameStart;

@@ -22,9 +22,9 @@ public class SocialExt{
 				Debug.Log("ReportScore:" + result.ToString());
 				if(showLeaderBoard) {
 					Social.ShowLeaderboardUI();
-					if(onDone != null) {
-						onDone.Invoke(true);
-					}
+				}
+				if(onDone != null) {
+					onDone.Invoke(result);
 				}
 			});
 		});

@@ -33,6 +33,7 @@ public class TimeCounter : MonoBehaviour {
     }
     public void Reset() {
         _run = false;
+        StopAllCoroutines();
     }
     void OnEnable () {
         if (_run) {

@@ -125,7 +125,7 @@ public class UserData
     /// <param name="subLevel"></param>
     public static void GetRandomLevel(out int hardLevel, out int subLevel)
     {
-        hardLevel = UnityEngine.Random.Range(0, 4);
+        hardLevel = UnityEngine.Random.Range(0, hardCount);
         subLevel = UnityEngine.Random.Range(0, GetSubLevelCount(hardLevel));
     }
 
@@ -310,6 +310,7 @@ public class UserData
             if (isDailyMode)
             {
                 DailyData.GetPlayingStatus().costTime = value;
+                return;
             }
             SetCostime(currentHardLevel, currentSubLevel, value); 
         }

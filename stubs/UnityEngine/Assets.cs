@@ -114,7 +114,6 @@ namespace UnityEngine
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path) }; }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return EngineLoop.FindAll(typeof(T)).Cast<T>().ToArray(); }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     /// <summary>JSON of an object's public and [SerializeField] fields, as Unity's JsonUtility writes and reads it.</summary>

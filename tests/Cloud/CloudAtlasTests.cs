@@ -111,11 +111,14 @@ public class CloudAtlasTests : NetTest
     }
 
     [Fact]
-    public void A_launch_takes_the_cached_ad_until_it_was_shown()
+    public void A_launch_takes_the_cached_ad_until_it_was_shown_and_a_failed_request_tells_it()
     {
         Request();
         var ad = CloudAtlas.adInfo;
         server.Dispose();
+        screen.OnInit();
+        Assert.True(Wait(() => status.text != "initing..."));
+        Assert.Contains("refused", status.text);
         Launch();
         Assert.Equal(ad.id, CloudAtlas.adInfo.id);
         Assert.True(CloudAtlas.hasCachedAd && CloudAtlas.canShow);

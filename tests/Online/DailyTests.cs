@@ -95,7 +95,7 @@ public class DailyTests : OnlineScene
     }
 
     [Fact]
-    public void AnExpiredChallengeWonButNotRewardedStillPaysThenTheNewDayStarts()
+    public void AnExpiredChallengeWonButNotRewardedStillPaysThenTheNewDayStartsAndALossPaysNothing()
     {
         var clock = new DateTime(2024, 3, 1, 12, 0, 0, DateTimeKind.Utc);
         server.clock = () => clock;
@@ -114,6 +114,13 @@ public class DailyTests : OnlineScene
         Assert.Equal(gold + (hard + 1) * 100, UserData.gold);
         Assert.Equal(("Day 2", 2), (Day(), DailyData.GetPlayingStatus().dayIndex));
         Assert.Equal(new[] { "--", "Ann", "--" }, Self());
+
+        gold = UserData.gold;
+        Click(challenge);
+        Seconds(2);
+        GameController.EndGame(false);
+        Seconds(3);
+        Assert.Equal((gold, 0), (UserData.gold, UserData.GetCostTime(DailyData.hard, UserData.currentSubLevel)));
         Assert.Empty(errors);
     }
 }

@@ -44,7 +44,7 @@ public class NameRankTests : OnlineScene
     }
 
     [Fact]
-    public void LevelPageUploadsThePassCountAndTheRankListsItInTheTopThreeColours()
+    public void LevelPageUploadsThePassCountAndTheRankListsItInTheTopThreeColoursWithTheOwnRowMarked()
     {
         UserData.playerName = "Ann";
         UserData.SetUnlockSubLevel(2, 7);
@@ -58,7 +58,7 @@ public class NameRankTests : OnlineScene
         Assert.True(Wait(() => Rows(rankList).Length == 3));
         Assert.Equal(new[] { "1 Ben 9", "2 Ann 7", "3 No name 3" }, Rows(rankList).Select(r => string.Join(" ", r)));
         var names = rankList.GetComponentsInChildren<RankItem>().Select(r => ((Text)Get(r, "_playerName")).color).ToArray();
-        Assert.Equal(GameConstant.LevelColors.Take(3), names);
+        Assert.Equal(new[] { GameConstant.LevelColors[0], new Color(0xfb / 255f, 0x82 / 255f, 0x28 / 255f), GameConstant.LevelColors[2] }, names);
         Assert.Empty(errors);
     }
 

@@ -305,7 +305,7 @@ public class PlayTests : AdsTest
     }
 
     [Fact]
-    public void Pause_stops_the_timer_and_resumes_restarts_or_goes_to_the_menu()
+    public void Pause_stops_the_timer_and_resumes_restarts_or_goes_to_the_menu_and_a_reset_stops_it()
     {
         Play(0, 2);
         var cell = Empty()[0];
@@ -320,6 +320,9 @@ public class PlayTests : AdsTest
         Click(s.pauseRestart.gameObject);
         Assert.Equal(("GamePanel", 0), (s.stack.currentView.name, UserData.currentCostTime));
         Assert.Equal(0, GameController.map.GetCell(cell.row, cell.col).userValue);
+        s.game.time.Reset();
+        Seconds(2);
+        Assert.Equal(0, UserData.currentCostTime);
         Click(s.back.gameObject);
         Click(s.pauseMenu.gameObject);
         Assert.Equal("MenuPanel", s.stack.currentView.name);

@@ -104,10 +104,21 @@ namespace CA
                 req.BeginGetResponse(ar=>
                 {
                     _isFetching = false;
-                    var rsp = req.EndGetResponse(ar) as HttpWebResponse;
+                    HttpWebResponse rsp;
+                    try
+                    {
+                        rsp = req.EndGetResponse(ar) as HttpWebResponse;
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                        _mono.RunOnUnityThread(() => CallError(e.Message));
+                        return;
+                    }
                     var stream = rsp.GetResponseStream();
                     var reader = new StreamReader(stream, Encoding.UTF8);
                     var rspString = reader.ReadToEnd();
+                    reader.Close();
                     Debug.Log(rspString);
                     try
                     {
@@ -141,6 +152,7 @@ namespace CA
                     {
                         _adInfo = null;
                         Debug.LogException(e);
+                        _mono.RunOnUnityThread(() => CallError(e.Message));
                     }
 
                     _mono.RunOnUnityThread(()=>
@@ -148,6 +160,7 @@ namespace CA
                         var eventID = $"getad";
                         var attributes = new Dictionary<string, string>();
                         attributes.Add("retCode", rsp.StatusCode.ToString());
+                        rsp.Close();
                         attributes.Add("channel", channel);
                         attributes.Add("package",bundleIdentifier);
                         PostEvent(eventID, attributes);

@@ -113,6 +113,7 @@ namespace CA
                             {
 
                                 var info = packageManager.Call<AndroidJavaObject>("getPackageInfo", packageName, GET_ACTIVITIES);
+                                info.Dispose();
                             }
                             catch (System.Exception e)
                             {

@@ -69,6 +69,7 @@ namespace CA
 			gameObject.SetActive(true);
 			canvasGroup.alpha = 1;
 			_t = 0;
+			StopAllCoroutines();
 			if (autoDisappear)
 			{
 				StartCoroutine(Fadeout());
