@@ -26,6 +26,7 @@ public class GDTTests : AdsTest
         Click(Btn("btnLoad"));
         Assert.True(Wait(() => Logged("Load Banner success")));
         Click(Btn("btnShow"));
+        Click(Btn("btnShow"));
         Assert.True(Wait(() => BannersOnScreen() == 1 && Logged("[GDT] onADExposure")));
         Click(Btn("btnHide"));
         Assert.True(Wait(() => BannersOnScreen() == 0));
@@ -62,7 +63,10 @@ public class GDTTests : AdsTest
         XAdMediation.LoadBanner("Other", err => callbackError = err);
         Assert.Equal("Can not find posId for placement = Other", Await(XAdMediation.LoadBannerAsync("Other")));
         Assert.Equal("Can not find posId for placement = Other", callbackError);
-        Assert.Null(Await(XAdMediation.LoadBannerAsync("Banner")));
+        int loadThread = 0;
+        XAdMediation.LoadBanner("Banner", err => loadThread = Environment.CurrentManagedThreadId);
+        Assert.True(Wait(() => loadThread != 0));
+        Assert.Equal(Environment.CurrentManagedThreadId, loadThread);
         XAdMediation.ShowBanner("Other");
         Frames(3);
         Assert.Equal(0, AndroidNativeUtil.rootView.Call<int>("getChildCount"));
@@ -71,7 +75,7 @@ public class GDTTests : AdsTest
     [Fact]
     public void GDTRewardVideoShownTwiceFailsUntilReloaded()
     {
-        XAdMediation.ActiveRewardVideoAdapter<GDTRewardVideoAdapter>();
+        var adapter = XAdMediation.ActiveRewardVideoAdapter<GDTRewardVideoAdapter>();
         Assert.Null(Await(XAdMediation.LoadRewardVideoAsync("RewardVideo")));
         Assert.True(XAdMediation.IsRewardVideoReady("RewardVideo"));
         var results = new System.Collections.Concurrent.ConcurrentQueue<RewardVideoShowResult>();
@@ -81,5 +85,18 @@ public class GDTTests : AdsTest
         Assert.Contains(RewardVideoShowResult.Failed, results);
         Assert.Contains(RewardVideoShowResult.Succeeded, results);
         Assert.True(Wait(() => XAdMediation.IsRewardVideoReady("RewardVideo")));
+        var video = (GDTRewardVideo)((System.Collections.IDictionary)Get(adapter, "_rewardVideos"))["RewardVideo"];
+        video.Load(null);
+        // The video plays a while: the reload its start asks for finds no ad before the user closes it.
+        var java = Get(Get(video, "_rewardVideo"), "java");
+        var listener = (AndroidJavaProxy)Get(java, "listener");
+        Set(Set(java, "valid", false), "shown", true);
+        bool? closed = null;
+        Set(video, "_showOptions", new RewardVideoShowOptions { onClose = r => closed = r });
+        listener.Invoke("onADShow", new object[0]);
+        listener.Invoke("onReward", new object[0]);
+        Assert.True(Wait(() => logs.Any(l => l.StartsWith("GDT Reward video error"))));
+        listener.Invoke("onADClose", new object[0]);
+        Assert.True(Wait(() => closed != null) && closed.Value);
     }
 }

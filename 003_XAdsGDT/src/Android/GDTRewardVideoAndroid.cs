@@ -121,6 +121,7 @@ namespace XAds.GDT.Android
             listener.eventError += (code, err) =>
              {
                  Debug.LogFormat("GDT Reward video error, code = {0} ,reason = {1}", code, err);
+                 var loadError = _isLoading;
                  _isLoading = false;
                  if (_loadCompleteAction != null)
                  {
@@ -128,7 +129,7 @@ namespace XAds.GDT.Android
                      this._loadCompleteAction = null;
                      callback(err);
                  }
-                 if (_showOptions != null)
+                 if (!loadError && _showOptions != null)
                  {
                      var showOpt = this._showOptions;
                      this._showOptions = null;
@@ -167,7 +168,7 @@ namespace XAds.GDT.Android
         {
             if (isReady)
             {
-                completeAction(null);
+                completeAction?.Invoke(null);
                 return;
             }
             Debug.Log("[GDT] Load rewardVideo");

@@ -92,11 +92,11 @@ namespace XAds.GDT.Android
                 , new BannerADListener(
                     (code, err) =>
                     {
-                        this.OnNoAD(code, err);
+                        MS.CommonUtils.ActionExecutorThreadSafe.Default.Execute(() => this.OnNoAD(code, err));
                     },
                     () =>
                     {
-                        this.OnADReceive();
+                        MS.CommonUtils.ActionExecutorThreadSafe.Default.Execute(() => this.OnADReceive());
                     })
                 { eventAdExposure = () => { } }
                 );
@@ -192,8 +192,11 @@ namespace XAds.GDT.Android
                     Debug.LogError("[GDT] call load first");
                     return;
                 }
-                this._isVisible = true;
-                AndroidNativeUtil.rootView.Call("addView", _banner);
+                if (!this._isVisible)
+                {
+                    this._isVisible = true;
+                    AndroidNativeUtil.rootView.Call("addView", _banner);
+                }
                 if (this._onCalculatePosition != null)
                 {
                     this._onCalculatePosition();
@@ -243,8 +246,8 @@ namespace XAds.GDT.Android
                 {
                     this._banner.Call("destroy");
                     this._banner = null;
-                    this._isDestroyed = true;
                 }
+                this._isDestroyed = true;
             }));
         }
     }
