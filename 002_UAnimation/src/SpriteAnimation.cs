@@ -79,6 +79,7 @@ public class SpriteAnimation : MonoBehaviour {
 		Stop ();
 
 		_spriteIndex = 0;
+		_flag = 1;
 		_updateCoroutine = StartCoroutine (_Update ());
 
 		if (resize) {

@@ -103,6 +103,7 @@ public class SpriteRendererAnimation : MonoBehaviour {
 		Stop ();
 
 		_spriteIndex = 0;
+		_flag = 1;
 
 		Debug.LogFormat ("{0} Play {1}, mod = {2}", this, seqName, mode);
 
@@ -167,6 +168,7 @@ public class SpriteRendererAnimation : MonoBehaviour {
 				value = 0;
 			}
 			_sequenceCountPerSeconds = value;
+			RebuildWaitForSeconds ();
 		}
 	}
 
@@ -174,7 +176,7 @@ public class SpriteRendererAnimation : MonoBehaviour {
 		if (_frameRateControlType == FrameRateControlType.FramePerSeconds) {
 			_waitForSeconds = new WaitForSeconds ((float)1 / (float)_frameCountPerSeconds);
 		} else {
-			if (_sequenceCountPerSeconds == 0) {
+			if (_sequenceCountPerSeconds == 0 || _currentSeq == null) {
 				_waitForSeconds = null;
 			} else {
 				_waitForSeconds = new WaitForSeconds (1 / ((float)_currentSeq.Count * _sequenceCountPerSeconds));

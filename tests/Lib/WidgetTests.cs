@@ -123,6 +123,10 @@ public class WidgetTests : EngineTest
             Assert.Equal(frames, seen);
             Assert.Equal(visibleAtEnd, visible());
             Assert.Equal(completed, done);
+            go.SetActive(false); go.SetActive(true);                 // shown again: plays from the first frame
+            seen = "";
+            for (int i = 0; i < 2; i++) { seen += shown().name; Frames(2, 0.125f); }
+            Assert.Equal("01", seen);
         }
         Assert.Empty(errors);
     }
@@ -134,7 +138,7 @@ public class WidgetTests : EngineTest
         var r = go.AddComponent<SpriteRenderer>();
         var anim = go.AddComponent<SpriteRendererAnimation>();
         anim.sequences = new List<SpriteSequence> { Sequence("spin", 4), Sequence("idle", 2) };
-        Set(anim, "_frameRateControlType", SpriteRendererAnimation.FrameRateControlType.SequencePerSeconds);
+        anim.frameRateControlType = SpriteRendererAnimation.FrameRateControlType.SequencePerSeconds;
         Set(anim, "_sequenceCountPerSeconds", 2);                    // the 4 frames twice a second: one frame each 1/8 s
         anim.Play("spin", SpriteRendererAnimation.PlayMode.Loop);
         var seen = "";
