@@ -188,7 +188,7 @@ public class TweenPlayer : MonoBehaviour {
 
 
 		if (inverse) {
-			tween.currentTime =  _duration;
+			tween.currentTime =  preferDuration;
 			tween.GoInverse ();
 		} else {
 			tween.Go ();

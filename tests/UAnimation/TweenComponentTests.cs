@@ -56,7 +56,7 @@ public class TweenComponentTests : EngineTest
         var data = ScriptableObject.CreateInstance<TweenDataObject>();
         Set(data.tweenData, "_duration", 2f);
         Set(data.tweenData, "_mode", TweenMode.Clamp);
-        data.tweenData.AddAction(Action<ScaleTo>(("To", new Vector3(3, 3, 3))));
+        data.tweenData.AddAction(Action<ScaleTo>(("From", Vector3.one), ("To", new Vector3(3, 3, 3))));
         var sender = new TweenEventSender { time = 1 };
         Set(sender, "_eventName", "hit");
         data.tweenData.AddEventSender(sender);
@@ -74,6 +74,9 @@ public class TweenComponentTests : EngineTest
         Seconds(1.5f);
         Near(3, go.transform.localScale.x);
         Assert.Equal(TweenMode.Clamp, player.preferTweenMode);
+        player.PlayInverse();
+        Seconds(0.5f);
+        Near(2.5f, go.transform.localScale.x);
     }
 
     [Fact]
@@ -171,6 +174,7 @@ public class TweenComponentTests : EngineTest
         Assert.Equal(0, scaleback(0), 3);
         Assert.True(scaleback(0.7f) > 1.05f);
         Assert.Equal(1, scaleback(1), 3);
+        Assert.Equal(0.3f, CustomEase.GetEaseFunc("nope")(0.3f));
     }
 
     class Counting : BaseAction

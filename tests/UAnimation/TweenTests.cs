@@ -128,10 +128,14 @@ public class TweenTests : EngineTest
         space.transform.position = new Vector3(10, 0, 0);
         var world = new GameObject("world");
         world.transform.SetParent(parent.transform, false);
+        var scaled = new GameObject("scaled");
+        scaled.transform.SetParent(parent.transform, false);
 
         Tween.Make(go).SetMatrixSpace(space.transform).MoveTo(new Vector3(1, 0, 0)).Duration(0.1f).Go();
         Tween.Make(world).SetMatrixWorld().MoveTo(new Vector3(1, 0, 0)).Duration(0.1f).Go();
+        Tween.Make(scaled).SetMatrixWorld().ScaleTo(Vector3.one, new Vector3(3, 3, 3)).Duration(0.4f).Go();
         Seconds(0.2f);
+        Near(2, scaled.transform.localScale.x);
         Near(new Vector3(11, 0, 0), go.transform.position);
         Near(new Vector3(1, 0, 0), world.transform.position);
     }

@@ -35,6 +35,7 @@ namespace UAnimation
                 else
                 {
                     Debug.LogErrorFormat("Can not find a curve named: {0} at path:{1} ", name, name + ".asset");
+                    return new Tween.EaseFunction(Tween.EaseFunc.EaseLinear);
                 }
             }
             return new Tween.EaseFunction((_curveMap[name]).Ease);

@@ -43,9 +43,11 @@ namespace UAnimation
                     // by slashes, as in MyGame/MyGame.Eases/InQuad. First throws when no loaded
                     // assembly has that name.
                     var names = funcLongName.Split('/');
+                    if (names.Length < 3)
+                        return new Tween.EaseFunction(Tween.EaseFunc.EaseLinear);
                     var assembly = assemblys.Where(arg => arg.GetName().Name == names[0]).First();
                     var type = assembly.GetType(names[1]);
-                    var method = type.GetMethod(names[2], BindingFlags.Static | BindingFlags.Public);
+                    var method = type == null ? null : type.GetMethod(names[2], BindingFlags.Static | BindingFlags.Public);
 
                     if (method == null)
                         return new Tween.EaseFunction(Tween.EaseFunc.EaseLinear);
