@@ -37,6 +37,10 @@ public class CanvasLightSystem : MonoBehaviour
         ResetCameraConfig(renderCamera);
     }
 
+    void OnDestroy(){
+        DestroyImmediate(_lightTexture);
+    }
+
     void Reset(){
         if(_targetCanvas == null) _targetCanvas = GetComponentInParent<Canvas>();
     }

@@ -55,4 +55,8 @@ public class LightSystem2D : MonoBehaviour
 
     void ResetCameraConfig(Camera camera){
     }
+
+    void OnDestroy(){
+        DestroyImmediate(_shadowTexture);
+    }
 }

@@ -25,4 +25,9 @@ public class ShadowSprite2D : MonoBehaviour
             transform.localScale = new Vector3(width,height,1);
         }
     }
+
+    void OnDisable()
+    {
+        DestroyImmediate(spriteRenderer.sharedMaterial);
+    }
 }
