@@ -59,6 +59,26 @@ public class FastListTests : EngineTest
         Assert.Equal(new[] { 5 }, _refreshed);
         Assert.Equal(new[] { "r3", "r4", "R5", "r6" }, Rendered(list));
         Assert.Equal(7, list.GetComponent<FastListView>().IndexOfData("r7"));
+
+        var view = list.GetComponent<FastListView>();
+        view.OverrideItemSize(8, 250);                               // R8 is measured tall, out of view
+        view.InsertDataFront(new object[] { "n" });
+        view.progress = 1;
+        Frames(1);
+        Assert.Equal(new[] { "R8", "r9" }, Rendered(list));           // its size moved with it
+    }
+
+    [Fact]
+    public void ARowWhoseRequestThrowsIsNotCountedAsRendered()
+    {
+        var list = List(typeof(FastListViewPool));
+        list.GetComponent<FastListViewPool>().Setup(new FastListViewPool.Config { data = Rows, minItemSize = 50, onNew = NewRow,
+            onRefresh = (row, data, i) => { if (i == 1) throw new System.Exception("bad row"); Refresh(row, data, i); } });
+        Frames(1);
+        list.GetComponent<ScrollRect>().verticalNormalizedPosition = 0.5f;
+        Frames(1);
+        Assert.Equal(new[] { "r3", "r4", "r5", "r6" }, Rendered(list));
+        Assert.Single(errors);
     }
 
     [Fact]

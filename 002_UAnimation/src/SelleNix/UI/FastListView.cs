@@ -303,6 +303,7 @@ namespace SelleNix.UI
             _oldDatas = _datas;
             _datas = new List<object>(_oldDatas);
             _datas.InsertRange(0, insertDatas);
+            ShiftItemSizes(0, insertDatas.Length);
             _dirty = true;
         }
 
@@ -311,7 +312,19 @@ namespace SelleNix.UI
             _oldDatas = _datas;
             _datas = new List<object>(_oldDatas);
             _datas.InsertRange(index, insertDatas);
+            ShiftItemSizes(index, insertDatas.Length);
             _dirty = true;
+        }
+
+        private void ShiftItemSizes(int index, int count)
+        {
+            var shifted = new Dictionary<int, float>();
+            foreach (var pair in _overrideItemSize)
+            {
+                shifted.Add(pair.Key >= index ? pair.Key + count : pair.Key, pair.Value);
+            }
+
+            _overrideItemSize = shifted;
         }
 
         public void OverrideItemSize(int dataIndex, float size)
@@ -689,7 +702,16 @@ namespace SelleNix.UI
                 _forceDirtyMap.Remove(i);
                 var localIndex = i - _renderDataStartIndex;
                 var siblingIndex = RecycleItem(localIndex);
-                RequestItem(i, localIndex, siblingIndex);
+                if (RequestItem(i, localIndex, siblingIndex) == null)
+                {
+                    while (_renderTransforms.Count > localIndex)
+                    {
+                        RecycleItem(localIndex);
+                    }
+
+                    _renderDataEndIndex = i - 1;
+                    break;
+                }
             }
 
             _oldDatas = null;
@@ -727,7 +749,10 @@ namespace SelleNix.UI
             {
                 for (int i = Mathf.Min(_renderDataStartIndex - 1, endIndex); startIndex <= i; i--)
                 {
-                    RequestItem(i, 0, 0);
+                    if (RequestItem(i, 0, 0) == null)
+                    {
+                        startIndex = i + 1;
+                    }
                 }
 
                 _renderDataStartIndex = startIndex;
@@ -737,7 +762,10 @@ namespace SelleNix.UI
             {
                 for (int i = Mathf.Max(_renderDataEndIndex + 1, startIndex); endIndex >= i; i++)
                 {
-                    RequestItem(i, _renderTransforms.Count, _itemContainer.childCount);
+                    if (RequestItem(i, _renderTransforms.Count, _itemContainer.childCount) == null)
+                    {
+                        endIndex = i - 1;
+                    }
                 }
 
                 _renderDataEndIndex = endIndex;
