@@ -390,7 +390,8 @@ public class UIScene : MonoBehaviour
     }
     /// <summary>
     /// Groups are checked from the bottom of the stack (ElementAt(Count - 1)) toward the top. The
-    /// first group that reports a page index above zero sets both outputs; otherwise both are -1.
+    /// first group that holds the page (a page index of zero or more) sets both outputs; otherwise
+    /// both are -1.
     /// </summary>
     public void LastIndexOfPage(string pageName, out int groupIndex, out int pageIndex)
     {
@@ -399,7 +400,7 @@ public class UIScene : MonoBehaviour
             groupIndex = i;
             var group = _pageGroupStack.ElementAt(groupIndex);
             pageIndex = group.LastIndexOfPage(pageName);
-            if (pageIndex > 0)
+            if (pageIndex >= 0)
             {
                 return;
             }
@@ -436,7 +437,7 @@ public class UIScene : MonoBehaviour
     public AsyncAction ToPageGroupAsync(string pageName)
     {
         UIPageGroup from = currentPageGroup;
-        UIPageGroup to = new UIPageGroup(this, _pageGroupStack.Count + 1);
+        UIPageGroup to = new UIPageGroup(this, _pageGroupStack.Count);
         to.debugOn = debugLogOn;
         if (debugLogOn)
         {
@@ -730,7 +731,7 @@ public class UIScene : MonoBehaviour
             _uiassemblys.Add(ui.name, ui);
             if (onUIAttached != null)
             {
-                onUIAttached(name, ui);
+                onUIAttached(ui.name, ui);
             }
         }
     }

@@ -79,6 +79,8 @@ public class UISceneTests : EngineTest
         int group, page;
         scene.LastIndexOfPage("Settings", out group, out page);
         Assert.Equal((1, 1), (group, page));
+        scene.LastIndexOfPage("Home", out group, out page);
+        Assert.Equal((1, 0), (group, page));
         scene.LastIndexOfPage("Nowhere", out group, out page);
         Assert.Equal((-1, -1), (group, page));
 
@@ -88,6 +90,11 @@ public class UISceneTests : EngineTest
         scene.ToPage("Help", UIScene.PageMode.Additive);
         Assert.True(scene.BackUntil("Home"));
         Assert.Equal(new[] { "Home" }, Shown(scene));
+        var attached = new List<string>();
+        UIScene.onUIAttached = (name, ui) => attached.Add(name);
+        scene.AddUI(UI("Extra", null, typeof(UIAssembly)).GetComponent<UIAssembly>());
+        UIScene.onUIAttached = null;
+        Assert.Equal(new[] { "Extra" }, attached);
         Assert.False(scene.BackUntil("Nowhere"));
         Assert.Null(scene.currentPageID);
         Assert.Empty(Shown(scene));
