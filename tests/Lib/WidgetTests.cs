@@ -35,6 +35,10 @@ public class WidgetTests : EngineTest
         Assert.ThrowsAny<Exception>(() => door.status = "ajar");
         Assert.Equal("closed", door.status);
         Assert.Equal(2, door.GetStatus("closed").eventCount);
+        door.GetStatus("open").EnsureEntry(UIStatusControl.StatusEventType.Leave).evt.AddListener(() => log.Add("left open"));   // added at run time
+        door.status = "open";
+        door.status = "closed";
+        Assert.Equal("left open", log[log.Count - 2]);
     }
 
     [Fact]
