@@ -78,6 +78,13 @@ namespace XAds.Unity
         public void OnUnityAdsDidError(string message)
         {
             Debug.Log(message);
+            // the error names no placement, so every pending load ends with it
+            var actions = new List<UnityAction<string>>(_loadCompleteActions.Values);
+            _loadCompleteActions.Clear();
+            foreach (var action in actions)
+            {
+                action.Invoke(message);
+            }
         }
 
         public void OnUnityAdsDidStart(string placementId)

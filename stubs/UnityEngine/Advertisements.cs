@@ -1,7 +1,8 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements, SDK 3.x): a plain ad network answering on the main thread,
 // a frame after each call. Initialize completes; a placement fills after a load (queued until initialized) and
-// reports ready to every listener; a show starts and finishes as the viewer acts (UnityAdsStandIn.viewerAction,
-// Finished unless a test says the viewer skipped or the video failed) and uses the fill up. Without
+// reports ready to every listener (a placement in UnityAdsStandIn.noFill reports an error instead); a show starts
+// and finishes as the viewer acts (UnityAdsStandIn.viewerAction, Finished unless a test says the viewer skipped or
+// the video failed) and uses the fill up. Without
 // enablePerPlacementLoad the SDK loads by itself: a placement, once filled, fills again after each show.
 using System;
 using System.Collections.Generic;
@@ -27,13 +28,14 @@ namespace UnityEngine.Advertisements
         public ErrorCallback errorCallback { get; set; }
     }
 
-    /// <summary>The stand-in's settings and state: what the viewer does with a shown ad, device support, the banner on screen.</summary>
+    /// <summary>The stand-in's settings and state: what the viewer does with a shown ad, device support, placements with no fill, the banner on screen.</summary>
     public static class UnityAdsStandIn
     {
         public static ShowResult viewerAction = ShowResult.Finished;
         public static bool supported = true;
+        public static readonly HashSet<string> noFill = new HashSet<string>();
         public static string bannerShowing { get; internal set; }
-        static UnityAdsStandIn() { EngineLoop.ResetHook += () => { viewerAction = ShowResult.Finished; supported = true; bannerShowing = null; }; }
+        static UnityAdsStandIn() { EngineLoop.ResetHook += () => { viewerAction = ShowResult.Finished; supported = true; noFill.Clear(); bannerShowing = null; }; }
     }
 
     public static class Advertisement
@@ -78,7 +80,11 @@ namespace UnityEngine.Advertisements
         public static void Load(string placementId)
         {
             if (!isInitialized) { if (!pendingLoads.Contains(placementId)) pendingLoads.Add(placementId); return; }
-            Later(() => { if (ready.Add(placementId)) Each(l => l.OnUnityAdsReady(placementId)); });
+            Later(() =>
+            {
+                if (UnityAdsStandIn.noFill.Contains(placementId)) Each(l => l.OnUnityAdsDidError("Placement " + placementId + " has no fill"));
+                else if (ready.Add(placementId)) Each(l => l.OnUnityAdsReady(placementId));
+            });
         }
 
         public static void Show(string placementId)

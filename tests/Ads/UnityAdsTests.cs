@@ -56,6 +56,17 @@ public class UnityAdsTests : AdsTest
     }
 
     [Fact]
+    public void LoadsEndWithTheErrorWhenAPlacementHasNoFill()
+    {
+        var reward = XAdMediation.ActiveRewardVideoAdapter<UnityRewardVideoAdapter>();
+        XAdMediation.ActiveInterstAdapter<UnityInterstVideoAdapter>();
+        UnityAdsStandIn.noFill.UnionWith(new[] { "rewardedVideo", "video" });
+        Assert.Equal("Placement rewardedVideo has no fill", Await(XAdMediation.LoadRewardVideoAsync("rewardedVideo")));
+        Assert.False(reward.IsLoading("rewardedVideo"));
+        Assert.Equal("Placement video has no fill", Await(XAdMediation.LoadInterstAsync("interst")));
+    }
+
+    [Fact]
     public void AdaptersAreTriedInTheOrderTheyWereActivated()
     {
         XAdMediation.ActiveInterstAdapter<UnityInterstVideoAdapter>();
