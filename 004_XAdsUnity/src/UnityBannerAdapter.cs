@@ -18,7 +18,7 @@ namespace XAds.Unity
         {
             if (!Advertisement.isInitialized)
             {
-                Advertisement.Initialize(UnityAdSetting.gameId);
+                Advertisement.Initialize(UnityAdSetting.gameId, UnityAdSetting.enableTest, false);
             }
         }
 

@@ -48,6 +48,7 @@ namespace UnityEngine.Advertisements
         public static bool isInitialized { get; private set; }
         public static bool isSupported { get { return UnityAdsStandIn.supported; } }
         public static string gameId { get; private set; }
+        public static bool testMode { get; private set; }
 
         static Advertisement()
         {
@@ -64,7 +65,7 @@ namespace UnityEngine.Advertisements
             if (isInitialized || initializing) return;
             if (string.IsNullOrEmpty(gameId)) { Later(() => Each(l => l.OnUnityAdsDidError("Unity Ads SDK failed to initialize: invalid game id"))); return; }
             initializing = true;
-            Advertisement.gameId = gameId; perPlacementLoad = enablePerPlacementLoad;
+            Advertisement.gameId = gameId; Advertisement.testMode = testMode; perPlacementLoad = enablePerPlacementLoad;
             Later(() =>
             {
                 isInitialized = true;

@@ -17,7 +17,7 @@ public class UnityAdsTests : AdsTest
         var sdk = new AdsEvents();
 
         Assert.Null(Await(XAdMediation.LoadBannerAsync("banner")));
-        Assert.True(Advertisement.isInitialized && Advertisement.Banner.isLoaded);
+        Assert.True(Advertisement.isInitialized && Advertisement.Banner.isLoaded && Advertisement.testMode);
         XAdMediation.ShowBanner("banner");
         Assert.Equal("banner", UnityAdsStandIn.bannerShowing);
         XAdMediation.HideBanner("banner");
