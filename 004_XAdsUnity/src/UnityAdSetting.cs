@@ -49,7 +49,7 @@ namespace XAds.Unity
             {
                 foreach (var pair in _placementAlias)
                 {
-                    _placementAliasDict.Add(pair.name, pair.aliasName);
+                    _placementAliasDict[pair.name] = pair.aliasName;
                 }
             }
         }
