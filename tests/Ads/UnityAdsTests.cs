@@ -17,7 +17,7 @@ public class UnityAdsTests : AdsTest
         var sdk = new AdsEvents();
 
         Assert.Null(Await(XAdMediation.LoadBannerAsync("banner")));
-        Assert.True(Advertisement.isInitialized && Advertisement.Banner.isLoaded);
+        Assert.True(Advertisement.isInitialized && Advertisement.Banner.isLoaded && Advertisement.testMode);
         XAdMediation.ShowBanner("banner");
         Assert.Equal("banner", UnityAdsStandIn.bannerShowing);
         XAdMediation.HideBanner("banner");
@@ -53,6 +53,17 @@ public class UnityAdsTests : AdsTest
             Assert.True(Wait(() => results.Count == (action == ShowResult.Skipped ? 2 : 3)));
         }
         Assert.Equal(new[] { RewardVideoShowResult.Failed, RewardVideoShowResult.Canceled, RewardVideoShowResult.Failed }, results);
+    }
+
+    [Fact]
+    public void LoadsEndWithTheErrorWhenAPlacementHasNoFill()
+    {
+        var reward = XAdMediation.ActiveRewardVideoAdapter<UnityRewardVideoAdapter>();
+        XAdMediation.ActiveInterstAdapter<UnityInterstVideoAdapter>();
+        UnityAdsStandIn.noFill.UnionWith(new[] { "rewardedVideo", "video" });
+        Assert.Equal("Placement rewardedVideo has no fill", Await(XAdMediation.LoadRewardVideoAsync("rewardedVideo")));
+        Assert.False(reward.IsLoading("rewardedVideo"));
+        Assert.Equal("Placement video has no fill", Await(XAdMediation.LoadInterstAsync("interst")));
     }
 
     [Fact]
