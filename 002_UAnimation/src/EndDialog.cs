@@ -121,7 +121,7 @@ public class EndDialog : MonoBehaviour, IUIEventListener
                 goldGet.text = ((int)obj).ToString();
             }).OnStart(()=>
             {
-                _goldFly.Play((Vector2)goldGet.transform.position, (Vector2)_goldFlyTarget.transform.position);
+                _goldFly.Play(goldGet.transform.position, _goldFlyTarget.transform.position);
                 MineGoldView.animationMode = false;
             })
             .Go();

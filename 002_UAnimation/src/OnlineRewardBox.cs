@@ -21,7 +21,7 @@ public class OnlineRewardBox : MonoBehaviour {
 			MineGoldView.animationDelay = 1;
 			MineGoldView.animationMode = true;
 			UserData.gold += EconomicData.goldRewardOnline;
-			goldFlyEff.Play((Vector2)_box.transform.position, (Vector2)_goldTarget.position, false);
+			goldFlyEff.Play(_box.transform.position, _goldTarget.position, false);
 			//播放金币收取音效
 			AudioController.Play("coin_get");
 			MineGoldView.animationMode = false;

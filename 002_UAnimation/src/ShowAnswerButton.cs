@@ -55,8 +55,7 @@ public class ShowAnswerButton : MonoBehaviour {
         );
     }
     bool HasAdCached() {
-        bool hasAdCached = ADController.IsRewardVideoReady();
-        return hasAdCached;
+        return ADController.IsRewardVideoReady();
     }
 
     void ShowWatchAD() {

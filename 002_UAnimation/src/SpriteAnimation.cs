@@ -128,7 +128,7 @@ public class SpriteAnimation : MonoBehaviour {
 			image.sprite = _currentSeq [_spriteIndex];
 
 			if (_waitForSeconds == null) {
-				_waitForSeconds = new WaitForSeconds ((float)1 / (float)_frameCountPerSeconds);
+				_waitForSeconds = new WaitForSeconds (1f / _frameCountPerSeconds);
 			}
 
 			yield return _waitForSeconds;

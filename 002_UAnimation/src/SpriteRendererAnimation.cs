@@ -174,7 +174,7 @@ public class SpriteRendererAnimation : MonoBehaviour {
 
 	void RebuildWaitForSeconds() {		
 		if (_frameRateControlType == FrameRateControlType.FramePerSeconds) {
-			_waitForSeconds = new WaitForSeconds ((float)1 / (float)_frameCountPerSeconds);
+			_waitForSeconds = new WaitForSeconds (1f / _frameCountPerSeconds);
 		} else {
 			if (_sequenceCountPerSeconds == 0 || _currentSeq == null) {
 				_waitForSeconds = null;

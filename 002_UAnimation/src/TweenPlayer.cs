@@ -414,8 +414,7 @@ public class TweenPlayer : MonoBehaviour {
 						typeof(string)
 					}, null);
 				
-				var value = mi.Invoke (null, new object[]{ _json });
-				this.value = value;
+				this.value = mi.Invoke (null, new object[]{ _json });
 				return;
 			}
 

@@ -244,8 +244,7 @@ public class UIScene : MonoBehaviour
             var metas = pg.ClonePageStack();
             for (int j = 0; j < metas.Count; j++)
             {
-                var meta = metas[j];
-                state.Push(meta);
+                state.Push(metas[j]);
             }
         }
         return state;
@@ -538,8 +537,7 @@ public class UIScene : MonoBehaviour
         {
             return null;
         }
-        UIPage page = p.GetComponent<UIPage>();
-        return page;
+        return p.GetComponent<UIPage>();
     }
     /// <summary>
     /// Looks in the hierarchy first, then falls back to a synchronous load through UIAssemblyCache.

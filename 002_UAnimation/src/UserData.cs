@@ -183,9 +183,7 @@ public class UserData
             nextSubLevel = 0;
         }
 
-        var result = nextSubLevel <= GetUnlockSubLevel(nextHard);
-
-        return result;
+        return nextSubLevel <= GetUnlockSubLevel(nextHard);
     }
 
     /// <summary>

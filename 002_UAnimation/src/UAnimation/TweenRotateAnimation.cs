@@ -11,14 +11,12 @@ namespace UAnimation {
         public Vector3 to;
 
         public override void Play(GameObject go) {
-            var f = from;
-            var t = to;
             // Snaps to the start angles first, because RotateTo only receives the end angles.
-            go.transform.localRotation = Quaternion.Euler(f);
+            go.transform.localRotation = Quaternion.Euler(from);
             Tween.Make(go)
                 .Duration(duration)
                 .Delay(delay)
-                .RotateTo(t)
+                .RotateTo(to)
                 .IgnoreSystemTimeScale(ignoreTimeScale)
                 .Mode(tweenMode)
                 .Ease(ease.func)

@@ -120,8 +120,7 @@ namespace UDesign
                 var method = type.GetMethod("Parse", BindingFlags.Public | BindingFlags.Static, null, new Type[] { typeof(string) }, null);
                 try
                 {
-                    object v = method.Invoke(null, new object[] { _json });
-                    value = v;
+                    value = method.Invoke(null, new object[] { _json });
                 }
                 catch (Exception)
                 {

@@ -8,7 +8,7 @@ namespace SelleNix.UI
         private void Awake()
         {
             CanvasScaler canvasScaler = GetComponent<CanvasScaler>();
-            if ((((float)Screen.width) * 1f) / Screen.height >
+            if ((float)Screen.width / Screen.height >
                 canvasScaler.referenceResolution.x / canvasScaler.referenceResolution.y)
             {
                 canvasScaler.matchWidthOrHeight = 1f;

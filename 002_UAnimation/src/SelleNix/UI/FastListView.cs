@@ -457,8 +457,7 @@ namespace SelleNix.UI
                     return scrollRect.horizontalNormalizedPosition;
                 }
 
-                var vp = scrollRect.verticalNormalizedPosition;
-                return 1 - vp;
+                return 1 - scrollRect.verticalNormalizedPosition;
             }
             set
             {
