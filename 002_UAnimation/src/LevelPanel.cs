@@ -14,13 +14,13 @@ public class LevelPanel : MonoBehaviour, IUIEventListener, FixedRectScroll.IPage
 
 	void Awake()
 	{
-		for (int i = 0; i < 5; i++) {
-			InstantiateSubLevel(i);
+		for (int i = 0; i < UserData.hardCount; i++) {
+			InstantiateLevelPage(i);
 		}
 		gameObject.SetActive(false);
 	}
 
-	LevelPage InstantiateSubLevel(int levelIdx)
+	LevelPage InstantiateLevelPage(int levelIdx)
     {
 		LevelPage item = Instantiate(PrefabLevelPage).GetComponent<LevelPage>();
 		item.level = levelIdx;
@@ -45,7 +45,7 @@ public class LevelPanel : MonoBehaviour, IUIEventListener, FixedRectScroll.IPage
 			var stack = this.GetStack();
 			RectTransform contentRT = content as RectTransform;
 			RectTransform parentRT = transform as RectTransform;
-			contentRT.sizeDelta = new Vector2(parentRT.rect.width * 5, 854);
+			contentRT.sizeDelta = new Vector2(parentRT.rect.width * UserData.hardCount, 854);
 			gameObject.SetActive(true);
 
 			foreach (var item in _pages) {

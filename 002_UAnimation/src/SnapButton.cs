@@ -14,7 +14,7 @@ public class SnapButton : MonoBehaviour {
     void Start () {
         GetComponent<Button>().onClick.AddListener(()=>{
             AudioController.Play("button_pressed");
-            if (EconomicData.CostIfEnough(20)) {
+            if (EconomicData.CostIfEnough(GameConstant.BackupCost)) {
                 SnapUtil.TakeSnap();
                 SetCanRestore(true);
             }
@@ -23,7 +23,7 @@ public class SnapButton : MonoBehaviour {
             AudioController.Play("button_pressed");
             SnapUtil.Restore();
         });
-        _cost.text = 20.ToString();
+        _cost.text = GameConstant.BackupCost.ToString();
     }
     void OnEnable()
     {
