@@ -41,12 +41,12 @@ public class ApplicationView : MonoBehaviour
             // Each report is an "Error" event that carries the message and the stack trace.
             if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert)
             {
-                var reason = "Error";
+                var eventId = "Error";
                 // 用来定位崩溃
                 var extraDict = new Dictionary<string, string>();
                 extraDict.Add("reason", condition);
                 extraDict.Add("stack", stackTrace);
-                Umeng.Analytics.Event(reason, extraDict);
+                Umeng.Analytics.Event(eventId, extraDict);
             }
         };
 
@@ -57,11 +57,11 @@ public class ApplicationView : MonoBehaviour
     {
         var canvasScaler = GetComponent<CanvasScaler>();
 
-        var rs = canvasScaler.referenceResolution;
+        var referenceResolution = canvasScaler.referenceResolution;
 
         // Matches width when the screen is narrower than the reference aspect, and height
         // otherwise. With a 1080x1920 reference (0.5625), a 1080x2340 screen (0.46) matches width.
-        if (Screen.width * 1.0f / Screen.height < rs.x / rs.y)
+        if (Screen.width * 1.0f / Screen.height < referenceResolution.x / referenceResolution.y)
         {
             canvasScaler.matchWidthOrHeight = 0;
         }

@@ -44,9 +44,9 @@ public class CommonPoolList : MonoBehaviour
         };
         dynamicList.onRequestItem = (data, index) =>
         {
-            var rsp = _pool.allocate();
-            cfg.onRefresh(rsp, data, index);
-            return rsp.transform as RectTransform;
+            var item = _pool.allocate();
+            cfg.onRefresh(item, data, index);
+            return item.transform as RectTransform;
         };
         dynamicList.onReleaseItem = (obj) =>
         {

@@ -82,12 +82,12 @@ public class DailyMenu : MonoBehaviour, IUIEventListener
 			{
 				minItemSize = 65,
 				onNew = () => { return DailyRankItem.Load().gameObject; },
-				onRefresh = (arg1, arg2, dataIndex) =>
+				onRefresh = (itemObject, data, dataIndex) =>
 				{
-					var rankItem = (DailyResponse.RankItem)arg2;
-					var rankItemUI = arg1.GetComponent<DailyRankItem>();
-					var ziji = DailyData.GetCachedDailyData();
-					rankItemUI.UpdateItem(dataIndex, rankItem, dataIndex == ziji.selfRankNumber);
+					var rankItem = (DailyResponse.RankItem)data;
+					var rankItemUI = itemObject.GetComponent<DailyRankItem>();
+					var daily = DailyData.GetCachedDailyData();
+					rankItemUI.UpdateItem(dataIndex, rankItem, dataIndex == daily.selfRankNumber);
 				},
 				data = new List<System.Object>()
 			});
@@ -130,10 +130,10 @@ public class DailyMenu : MonoBehaviour, IUIEventListener
 		    {
 			    return (object)arg;
 		    }).ToArray());
-	    var selfRankItem = DailyData.GetCachedDailyData();
+	    var daily = DailyData.GetCachedDailyData();
 		var status = DailyData.GetPlayingStatus();
 		if (status.isCompleted)
-			_selfRankItem.UpdateItemAsSelf(selfRankItem.selfRankNumber, status.costTime);
+			_selfRankItem.UpdateItemAsSelf(daily.selfRankNumber, status.costTime);
 		else
 		    _selfRankItem.UpdateItemAsSelfNoTime();
 	}
@@ -178,7 +178,7 @@ public class DailyMenu : MonoBehaviour, IUIEventListener
 			Tween.Make(goldBox, true).ScaleTo(Vector3.zero, Vector3.one).Duration(0.5f).Go();
 			Tween.Make(backButton, true).ScaleTo(Vector3.zero, Vector3.one).Duration(0.5f).Go();
             
-			var NetworkOrExpired = new Action<int, int>((dayIndex, hard) =>
+			var refreshRank = new Action<int, int>((dayIndex, hard) =>
 			{
 				loadingIcon.Show();
 				GetDailyRank(UserData.uid, dayIndex, hard, rsp =>
@@ -212,7 +212,7 @@ public class DailyMenu : MonoBehaviour, IUIEventListener
 				var playingStatus = DailyData.GetPlayingStatus();
 				if (daily != null && playingStatus.isCompleted && !playingStatus.isRewardGet)
 				{
-					NetworkOrExpired(playingStatus.dayIndex, playingStatus.hard);
+					refreshRank(playingStatus.dayIndex, playingStatus.hard);
 					return;
 				}
 				
@@ -232,7 +232,7 @@ public class DailyMenu : MonoBehaviour, IUIEventListener
 			{
 				if (DailyData.isRankDirty)
 				{
-					NetworkOrExpired(daily.level.dayIndex, daily.level.hard);
+					refreshRank(daily.level.dayIndex, daily.level.hard);
 				}
 				else
 				{

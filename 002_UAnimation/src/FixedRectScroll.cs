@@ -40,8 +40,8 @@ public class FixedRectScroll : MonoBehaviour, IEndDragHandler
 		{
 			return Vector2.zero;
 		}
-		float half = 1f / (fixedItemCount - 1);
-		return new Vector2(idx * half, 0);
+		float itemStep = 1f / (fixedItemCount - 1);
+		return new Vector2(idx * itemStep, 0);
 	}
 
 	public void OnEndDrag(PointerEventData evt)
@@ -80,14 +80,14 @@ public class FixedRectScroll : MonoBehaviour, IEndDragHandler
 		_currentIdx = index;
 		var targetPos = GetNormalizedItemCenter(_currentIdx);
 		var startPos = scrollRect.normalizedPosition;
-		float half = 1f / (fixedItemCount - 1);
-		float halfDistance = Mathf.Abs((targetPos.x - startPos.x) / half);
+		float itemStep = 1f / (fixedItemCount - 1);
+		float stepDistance = Mathf.Abs((targetPos.x - startPos.x) / itemStep);
 		UAnimation.Tween.Make(gameObject)
 			.OnUpdate((obj) =>
 			{
 				scrollRect.normalizedPosition = Vector2.Lerp(startPos, targetPos, obj);
 			})
-			.Duration(Mathf.Min(0.3f, halfDistance))
+			.Duration(Mathf.Min(0.3f, stepDistance))
 			.Go(() =>
 			{
 				ExecuteEvents.Execute<IPageFixed>(gameObject, null, (handler, eventData) => { handler.OnPageFixed(_currentIdx); });

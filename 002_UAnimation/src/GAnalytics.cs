@@ -17,8 +17,8 @@ public class GAnalytics
 
     public static void PlayVideo()
     {
-        var setting = new Dictionary<string,object>();
-        Analytics.CustomEvent("PlayVideo", setting);
+        var eventData = new Dictionary<string,object>();
+        Analytics.CustomEvent("PlayVideo", eventData);
     }
 
     public static void MakeReq()

@@ -25,8 +25,8 @@ public class LocalizeUIText : MonoBehaviour {
     }
 
     public void Set(string key){
-        string modeName,value;
-        if(Localize.TryGetValue(key,out value,out modeName)){
+        string moduleName,value;
+        if(Localize.TryGetValue(key,out value,out moduleName)){
             _key = key;
             GetComponent<Text>().text = value;
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MenuTItle : MonoBehaviour {
+public class MenuTitle : MonoBehaviour {
     void Awake () {
     }
 

@@ -151,7 +151,7 @@ public class MenuUI : MonoBehaviour, IUIEventListener {
 
 	public void PlayHideAnimation(System.Action onDone)
 	{
-		var list = new System.Collections.Generic.List<Tween>();
+		var tweens = new System.Collections.Generic.List<Tween>();
 		float delay = 0;
 		Tween.RemoveAllAnimations(title.gameObject);
 		title.GetComponent<Outline>().enabled = false;
@@ -162,7 +162,7 @@ public class MenuUI : MonoBehaviour, IUIEventListener {
 				.Duration(0.3f).Delay(delay).Go();
 			delay += 0.2f;
 		
-		list.Add(tween);
+		tweens.Add(tween);
 		int lastIndex = 0;
 		for (int i = 0; i < buttonGroup.childCount; i++) {
 			if (buttonGroup.GetChild(i).gameObject.activeSelf) {

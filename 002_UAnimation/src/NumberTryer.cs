@@ -41,9 +41,9 @@ public class NumberTryer : MonoBehaviour
         // Converts the cell position from map space to world space, then into the parent's local
         // space for MoveTo.
         var cellPos = GameUI.current.mapRenderer.transform.localToWorldMatrix.MultiplyPoint3x4(MapRenderer.CalculateCellPosition(cell.row, cell.col));
-        var pos2 = gameObject.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(cellPos);
+        var targetPos = gameObject.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(cellPos);
         Tween.Make(gameObject)
-            .MoveTo(pos2)
+            .MoveTo(targetPos)
             .Duration(0.3f)
             .Ease(EaseType.EaseOutCubic)
             .Go(() =>

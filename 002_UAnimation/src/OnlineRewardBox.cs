@@ -49,8 +49,8 @@ public class OnlineRewardBox : MonoBehaviour {
 			UnityEngine.PlayerPrefs.SetString("online_reward_time", value.ToBinary().ToString());
 		}
 		get {
-			string seconds = UnityEngine.PlayerPrefs.GetString("online_reward_time", "0");
-			long val = long.Parse(seconds);
+			string storedTime = UnityEngine.PlayerPrefs.GetString("online_reward_time", "0");
+			long val = long.Parse(storedTime);
 			return System.DateTime.FromBinary(val);
 		}
 	}

@@ -74,17 +74,17 @@ public class RankScene : MonoBehaviour, IUIEventListener
         {
             if (result.success)
             {
-                GameNet.GetRank(UserData.uid, hard, result2 =>
+                GameNet.GetRank(UserData.uid, hard, rankResult =>
                 {
                     loading.Hide();
                     if (stack.currentView.name != "RankPanel")
                     {
                         return;
                     }
-                    if (result2.success)
+                    if (rankResult.success)
                     {
-                        var rankList = result2.payload.rankList;
-                        var selfNumber = result2.payload.selfRankNumber;
+                        var rankList = rankResult.payload.rankList;
+                        var selfNumber = rankResult.payload.selfRankNumber;
 
                         _poolList.Setup(new CommonPoolList.Config
                         {
@@ -112,7 +112,7 @@ public class RankScene : MonoBehaviour, IUIEventListener
                     }
                     else
                     {
-                        DialogMessage.Show(result2.error, () =>
+                        DialogMessage.Show(rankResult.error, () =>
                         {
                             this.GetStack().PopView(2);
                         },false);

@@ -14,10 +14,10 @@ public class SettingView : MonoBehaviour
     {
         _cellBGToggle.isOn = GameSetting.enableCellBackground;
         _cellBGImage.sprite = GameSetting.enableCellBackground ? _cellBGSprites[0] : _cellBGSprites[1];
-        _cellBGToggle.onValueChanged.AddListener(arg0 =>
+        _cellBGToggle.onValueChanged.AddListener(isOn =>
         {
-            GameSetting.enableCellBackground = arg0;
-            _cellBGImage.sprite = arg0 ? _cellBGSprites[0] : _cellBGSprites[1];
+            GameSetting.enableCellBackground = isOn;
+            _cellBGImage.sprite = isOn ? _cellBGSprites[0] : _cellBGSprites[1];
         });
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 public class ShadowSprite2D : MonoBehaviour
 {
     MeshRenderer _renderer;
-    public MeshRenderer spriteRenderer{
+    public MeshRenderer meshRenderer{
         get{
             if(_renderer == null) _renderer = GetComponent<MeshRenderer>();
             return _renderer;
@@ -14,20 +14,20 @@ public class ShadowSprite2D : MonoBehaviour
     [SerializeField]Shader _shader;
     void OnEnable()
     {
-        var t = LightSystem2D.Get.shadowTexture;
-        var m = new Material(_shader);
-        m.mainTexture = t;
-        spriteRenderer.sharedMaterial = m;
-        var _camera = LightSystem2D.Get.gameCamera;
-        if(_camera != null){
-            var height = _camera.orthographicSize * 2;
-            var width = (_camera.aspect) * height;
+        var shadowTexture = LightSystem2D.Get.shadowTexture;
+        var material = new Material(_shader);
+        material.mainTexture = shadowTexture;
+        meshRenderer.sharedMaterial = material;
+        var gameCamera = LightSystem2D.Get.gameCamera;
+        if(gameCamera != null){
+            var height = gameCamera.orthographicSize * 2;
+            var width = (gameCamera.aspect) * height;
             transform.localScale = new Vector3(width,height,1);
         }
     }
 
     void OnDisable()
     {
-        DestroyImmediate(spriteRenderer.sharedMaterial);
+        DestroyImmediate(meshRenderer.sharedMaterial);
     }
 }

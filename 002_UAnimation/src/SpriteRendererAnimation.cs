@@ -46,7 +46,7 @@ public class SpriteRendererAnimation : MonoBehaviour {
 
 	private int _flag = 1;				// 作用于 PingPong 模式
 
-	private SpriteRenderer _image;
+	private SpriteRenderer _spriteRenderer;
 
 	private WaitForSeconds _waitForSeconds ;
 
@@ -128,10 +128,10 @@ public class SpriteRendererAnimation : MonoBehaviour {
 	private SpriteRenderer spriteRenderer {
 		get { 
 
-			if (_image == null) {
-				_image = GetComponent<SpriteRenderer>();
+			if (_spriteRenderer == null) {
+				_spriteRenderer = GetComponent<SpriteRenderer>();
 			}
-			return _image;
+			return _spriteRenderer;
 		}
 	}
 

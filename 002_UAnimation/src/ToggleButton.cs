@@ -38,15 +38,15 @@ public class ToggleButton : MonoBehaviour {
             _initilized = true;
             _isOn = value;
             var targetPosition = value?onPosition.anchoredPosition:offPosition.anchoredPosition;
-            var _color = value?_onColor:_offColor;
+            var targetColor = value?_onColor:_offColor;
             
             if(gameObject.activeInHierarchy){
                 Tween.Make(_toggle.gameObject, true).Duration(0.2f).AnchorTo(targetPosition).Go();
-                Tween.Make(gameObject).GraphicColorTo(_color).Duration(0.2f).Go();
+                Tween.Make(gameObject).GraphicColorTo(targetColor).Duration(0.2f).Go();
             }
             else{
                 _toggle.rectTransform.anchoredPosition = targetPosition;
-                GetComponent<Image>().color = _color;
+                GetComponent<Image>().color = targetColor;
             }
 
             _onText.gameObject.SetActive(value);

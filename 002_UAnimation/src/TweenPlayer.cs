@@ -148,11 +148,11 @@ public class TweenPlayer : MonoBehaviour {
 
 			for (var j = 0; j < _tweenInheritedData.tweenData.actionCount; ++j) {
 				var action = _tweenInheritedData.tweenData.GetAction (j);
-				var a = tween.GetAction (action.type);
+				var tweenAction = tween.GetAction (action.type);
 
 				for (var i = 0; i < action.funcCount; ++i) {
 					var func = action.GetFunc (i);
-					func.InvokeAt (a);
+					func.InvokeAt (tweenAction);
 				}
 			}
 
@@ -170,11 +170,11 @@ public class TweenPlayer : MonoBehaviour {
 
 
 		foreach (var action in _actions) {
-			var a = tween.GetAction (action.type);
+			var tweenAction = tween.GetAction (action.type);
 
 			for (var i = 0; i < action.funcCount; ++i) {
 				var func = action.GetFunc (i);
-				func.InvokeAt (a);
+				func.InvokeAt (tweenAction);
 			}
 		}
 

@@ -301,10 +301,10 @@ public class UIScene : MonoBehaviour
         _uiassemblys.Clear();
         for (int i = 0; i < transform.childCount; i++)
         {
-            var c = transform.GetChild(i).GetComponent<UIAssembly>();
-            if (c != null)
+            var assembly = transform.GetChild(i).GetComponent<UIAssembly>();
+            if (assembly != null)
             {
-                _uiassemblys.Add(c.name, c);
+                _uiassemblys.Add(assembly.name, assembly);
             }
         }
     }
@@ -579,14 +579,14 @@ public class UIScene : MonoBehaviour
             {
                 throw new Exception("Can not find dynamic Page named:" + pageURL + ",do you have registered in the scene:" + SceneJumpManager.current + "?");
             }
-            var a = UIAssemblyCache.LoadAsync(assetPath);
-            a.OnCompleted(() =>
+            var load = UIAssemblyCache.LoadAsync(assetPath);
+            load.OnCompleted(() =>
             {
-                if (a.value == null)
+                if (load.value == null)
                 {
                     throw new Exception("Load Page failed:" + pageURL);
                 }
-                act.Complete(a.value);
+                act.Complete(load.value);
             });
         }
         else
@@ -671,13 +671,13 @@ public class UIScene : MonoBehaviour
     /// </summary>
     public void Back()
     {
-        UIPageGroup epg = currentPageGroup;
-        if (epg == null)
+        UIPageGroup pageGroup = currentPageGroup;
+        if (pageGroup == null)
         {
             return;
         }
-        epg.Back();
-        if (epg.isEmpty)
+        pageGroup.Back();
+        if (pageGroup.isEmpty)
         {
             _pageGroupStack.Pop();
             if (currentPageGroup != null)
@@ -687,7 +687,7 @@ public class UIScene : MonoBehaviour
             //track
             if (debugLogOn)
             {
-                Debug.LogFormat("{0} ==> {1}", epg.ToString(), currentPageGroup == null ? "Null" : currentPageGroup.ToString());
+                Debug.LogFormat("{0} ==> {1}", pageGroup.ToString(), currentPageGroup == null ? "Null" : currentPageGroup.ToString());
             }
         }
     }

@@ -73,9 +73,9 @@ public class UIStatusControl : MonoBehaviour, ISerializationCallbackReceiver
         {
             //重建
             _eventMap.Clear();
-            foreach (var ee in _events)
+            foreach (var entry in _events)
             {
-                _eventMap.Add(ee.eventType, ee);
+                _eventMap.Add(entry.eventType, entry);
             }
         }
 
@@ -174,9 +174,9 @@ public class UIStatusControl : MonoBehaviour, ISerializationCallbackReceiver
             {
                 return;
             }
-            string toStatus = _status;
+            string fromStatus = _status;
             _status = value;
-            InvokeEventByType(toStatus, StatusEventType.Leave);
+            InvokeEventByType(fromStatus, StatusEventType.Leave);
             InvokeEventByType(value, StatusEventType.Enter);
         }
     }

@@ -179,16 +179,16 @@ public class iRateAndroid
         }
         // Splitting on both CR and LF with empty entries dropped gives one entry per line for
         // either line-ending style.
-        var words = asset.text.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+        var lines = asset.text.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         var dict = new System.Collections.Generic.Dictionary<string, string>();
 
-        foreach (var word in words)
+        foreach (var line in lines)
         {
             // A line must hold two quoted strings: the first is the key and the second the value.
             // "iRateRateButton" = "Rate It Now"; gives the key iRateRateButton and the value Rate
             // It Now. Lines with fewer than two quoted strings are skipped.
-            var match = new System.Text.RegularExpressions.Regex("\"([\\s\\S].*?)\"").Match(word);
+            var match = new System.Text.RegularExpressions.Regex("\"([\\s\\S].*?)\"").Match(line);
             if (match.Success)
             {
                 string key = match.Groups[1].Value;

@@ -20,19 +20,19 @@ namespace UAnimation
             // Each end time is delay plus duration, and >= lets later entries win ties. Entries
             // (0.5,1) and (0,1.5) both end at 1.5, so the second gets the callback. That asset's
             // onComplete is replaced.
-            TweenAnimationBase max = null;
-            float maxDelay = 0;
+            TweenAnimationBase lastToEnd = null;
+            float lastEnd = 0;
             for (int i = 0; i < _animations.Count; i++)
             {
-                if (_animations[i].delay + _animations[i].duration >= maxDelay)
+                if (_animations[i].delay + _animations[i].duration >= lastEnd)
                 {
-                    maxDelay = _animations[i].delay + _animations[i].duration;
-                    max = _animations[i];
+                    lastEnd = _animations[i].delay + _animations[i].duration;
+                    lastToEnd = _animations[i];
                 }
             }
-            if (max != null && onComplete != null)
+            if (lastToEnd != null && onComplete != null)
             {
-                max.onComplete = () => onComplete.Invoke();
+                lastToEnd.onComplete = () => onComplete.Invoke();
             }
 
             for (int i = 0; i < _animations.Count; i++)

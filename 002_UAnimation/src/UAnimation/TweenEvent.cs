@@ -7,13 +7,13 @@ namespace UAnimation
 {
     public class TweenEvent
     {
-        float _t;
+        float _time;
         Action _action;
         bool _fired;
 
-        public TweenEvent(float t, Action action)
+        public TweenEvent(float time, Action action)
         {
-            this._t = t;
+            this._time = time;
             this._action = action;
         }
 
@@ -33,7 +33,7 @@ namespace UAnimation
             return true;
         }
 
-        public float time { get { return this._t; } }
+        public float time { get { return this._time; } }
         public bool fired { get { return this._fired; } }
     }
 }

@@ -36,18 +36,18 @@ namespace UDesign
                 var current = FindActionEntry(_actionID);
                 if (current != null)
                 {
-                    var currentActionInvalid = current.GetEvent(ActionEventType.OnDeactive);
-                    if (currentActionInvalid != null)
+                    var deactiveEvent = current.GetEvent(ActionEventType.OnDeactive);
+                    if (deactiveEvent != null)
                     {
-                        currentActionInvalid.Invoke();
+                        deactiveEvent.Invoke();
                     }
                 }
 
                 _actionID = actionID;
-                var currentAction = actionEntry.GetEvent(ActionEventType.OnActive);
-                if (currentAction != null)
+                var activeEvent = actionEntry.GetEvent(ActionEventType.OnActive);
+                if (activeEvent != null)
                 {
-                    currentAction.Invoke();
+                    activeEvent.Invoke();
                 }
             }
 

@@ -27,9 +27,9 @@ namespace UDesign
 
         private UnityAction _runtimeListeners;
 
-        public EnumableUnityEventEntry(Enum enumType)
+        public EnumableUnityEventEntry(Enum enumValue)
         {
-            _enumName = enumType.ToString();
+            _enumName = enumValue.ToString();
         }
 
         public string enumName { get { return _enumName; } }

@@ -73,9 +73,9 @@ namespace UDesign
         private FunctionGroupPersistent _persistentCalls; // Persistent calls.
         private UnityAction _runtimeCall;
 
-        public EventEntry(string type)
+        public EventEntry(string eventName)
         {
-            _eventName = type;
+            _eventName = eventName;
         }
         public string eventName { get { return _eventName; } }
         public FunctionGroupPersistent persistentCalls

@@ -230,11 +230,11 @@ namespace SelleNix.Light2D
                 BoxCollider2D selfCollider = GetComponent<BoxCollider2D>();
 
                 //計算夾角射線
-                Vector3 selectedWorldPoint1 = pivot.transform.worldToLocalMatrix.MultiplyPoint3x4(rawSelectedWorldPoint1);
-                Vector3 selectedWorldPoint2 = pivot.transform.worldToLocalMatrix.MultiplyPoint3x4(rawSelectedWorldPoint2);
+                Vector3 selectedLocalPoint1 = pivot.transform.worldToLocalMatrix.MultiplyPoint3x4(rawSelectedWorldPoint1);
+                Vector3 selectedLocalPoint2 = pivot.transform.worldToLocalMatrix.MultiplyPoint3x4(rawSelectedWorldPoint2);
                 Vector2 center = Vector2.zero;
-                var ray1 = new Ray2(selectedWorldPoint1, (Vector2)(selectedWorldPoint1) - center);
-                var ray2 = new Ray2(selectedWorldPoint2, (Vector2)(selectedWorldPoint2) - center);
+                var ray1 = new Ray2(selectedLocalPoint1, (Vector2)(selectedLocalPoint1) - center);
+                var ray2 = new Ray2(selectedLocalPoint2, (Vector2)(selectedLocalPoint2) - center);
 
                 var rays = new List<RayCastInfo>();
                 rays.Add(Raycast(ray1));
@@ -324,13 +324,13 @@ namespace SelleNix.Light2D
         Dictionary<ShadowCaster2D, ContactInfo> _activeShadowCasters = new Dictionary<ShadowCaster2D, ContactInfo>();
         private void OnDrawGizmos()
         {
-            var localTow = transform.localToWorldMatrix;
+            var localToWorld = transform.localToWorldMatrix;
             int index = 0;
             foreach (var position in _vertices)
             {
-                var v1 = localTow.MultiplyPoint3x4(position);
+                var v1 = localToWorld.MultiplyPoint3x4(position);
                 var v2 = _vertices[(index + 1) % _vertices.Count];
-                v2 = localTow.MultiplyPoint3x4(v2);
+                v2 = localToWorld.MultiplyPoint3x4(v2);
                 Gizmos.DrawLine(v1, v2);
                 index++;
             }
@@ -339,7 +339,7 @@ namespace SelleNix.Light2D
             {
                 Gizmos.color = Color.red;
                 var center = this.center;
-                center = localTow.MultiplyPoint3x4(center);
+                center = localToWorld.MultiplyPoint3x4(center);
                 foreach (var item in _activeShadowCasters)
                 {
                     Gizmos.DrawLine(center, item.Value.contactPoint1);

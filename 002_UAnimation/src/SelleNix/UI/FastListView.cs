@@ -682,9 +682,9 @@ namespace SelleNix.UI
             preFlexPreferSize = preContentSize;
             nextFlexPreferSize = nextContentSize;
 
-            var insec1 = Mathf.Max(_renderDataStartIndex, startIndex);
-            var insec2 = Mathf.Min(_renderDataEndIndex, endIndex);
-            for (int i = insec1; i <= insec2; ++i)
+            var overlapStart = Mathf.Max(_renderDataStartIndex, startIndex);
+            var overlapEnd = Mathf.Min(_renderDataEndIndex, endIndex);
+            for (int i = overlapStart; i <= overlapEnd; ++i)
             {
                 if (_oldDatas == null || _oldDatas.Count <= 0)
                 {
