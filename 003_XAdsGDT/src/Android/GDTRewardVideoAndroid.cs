@@ -152,7 +152,7 @@ namespace XAds.GDT.Android
                  this._showOptions = null;
                  showOpt.onClose?.Invoke(hasReward);
              };
-            var exclusiveDownload = false;
+            var volumeOn = false;
 
 
             Debug.LogFormat("[GDT] CreateRewardVideo appId = {0},posId = {1}", appId, posId);
@@ -161,7 +161,7 @@ namespace XAds.GDT.Android
                 appId,
                 posId,
                 listener,
-                exclusiveDownload);
+                volumeOn);
         }
 
         public void Load(UnityAction<string> completeAction)

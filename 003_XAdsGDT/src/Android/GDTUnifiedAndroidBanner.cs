@@ -159,7 +159,7 @@ namespace XAds.GDT.Android
         public bool isVisible => _isVisible;
 
         public int width => Screen.width;
-        public int height => (int)((float)width / 6.4f);
+        public int height => (int)(width / 6.4f);
 
 
 
