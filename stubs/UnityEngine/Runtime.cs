@@ -120,7 +120,7 @@ namespace UnityEngine
             Input.Clear();
         }
 
-        /// <summary>The nearest folder upwards from the running program that holds the game's parts.</summary>
+        /// <summary>The nearest folder upwards from the running program that holds the game's project.</summary>
         static string FindDataPath()
         {
             for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
